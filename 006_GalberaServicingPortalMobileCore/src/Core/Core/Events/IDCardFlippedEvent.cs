@@ -1,0 +1,8 @@
+using Prism.Events;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Core.Events
+{
+    public class IDCardFlippedEvent : PubSubEvent<int>
+    {
+    }
+}

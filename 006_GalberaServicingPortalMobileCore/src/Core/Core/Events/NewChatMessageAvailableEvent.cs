@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Core.Events
+{
+    public class NewChatMessageAvailableEvent : PubSubEvent
+    {
+
+    }
+}

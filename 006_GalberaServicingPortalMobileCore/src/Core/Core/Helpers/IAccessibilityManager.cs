@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Helpers
+{
+    public interface IAccessibilityManager
+    {
+        void AnnounceAccessibility(string speakText);
+    }
+}

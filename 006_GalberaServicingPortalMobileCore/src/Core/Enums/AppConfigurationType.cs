@@ -1,0 +1,12 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum AppConfigurationType
+    {
+        Prod,
+        QA,
+        UAT,
+        Dev,
+        Debug,
+        RELEASE_SL
+    }
+}

@@ -1,0 +1,9 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum B2CAuthenticationSocialProvider
+    {
+        Facebook,
+        Google,
+        Apple
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum ChatStatus
+    {
+        NotStarted,
+        StartedInInteractiveActiveMode,
+        StartedInNonInteractiveActiveMode,
+        Paused
+    }
+}

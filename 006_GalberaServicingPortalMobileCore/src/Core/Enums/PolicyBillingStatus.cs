@@ -1,0 +1,15 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum PolicyBillingStatus
+    {
+        Unknown,
+        UpToDate,
+        PaymentInProgress,
+        DaysLeftBeforeDueDate,
+        DaysPassesAfterDueDate,
+        TodayIsDueDate,
+        PolicyIsCancalledButReInstatable,
+        PolicyIsCancalledAndNotReInstatable,
+        PolicyIsCancalledAndNotReInstatableWithPendingDueAmount
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Services.Analytics
+{
+    public interface IFollowAnalyticsService
+    {
+        void SetUserId(string userID);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Services.Keyboard
+{
+    public interface IKeyboardService
+    {
+        void HideKeyboard();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum PollingStatus
+    {
+        None,
+        Pending,
+        InProgress,
+        Success,
+        Failure
+    }
+}

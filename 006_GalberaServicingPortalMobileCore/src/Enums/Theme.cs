@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Enums
+{
+    public enum Theme
+    {
+        Default
+    }
+}

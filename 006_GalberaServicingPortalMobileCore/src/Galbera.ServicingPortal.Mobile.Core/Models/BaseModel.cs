@@ -1,0 +1,9 @@
+using Prism.Mvvm;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Models
+{
+    public class BaseModel:BindableBase
+    {
+        
+    }
+}

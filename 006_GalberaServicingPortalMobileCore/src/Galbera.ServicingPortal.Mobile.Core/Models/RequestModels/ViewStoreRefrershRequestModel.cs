@@ -1,0 +1,12 @@
+using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
+using Galbera.ServicingPortal.Mobile.Core.Models.CustomConverter;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Models.RequestModels
+{
+    public class ViewStoreRefrershRequestModel
+    {
+        public int PolicySummaryId { get; set; }
+
+        public int CategoryId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Models
+{
+    public class TypingStateModel
+    {
+        [JsonProperty("typingIndicator")]
+        public bool TypingIndicator { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Services.PlatformServices
+{
+    public interface IParentWindowLocatorService
+    {
+        object GetCurrentParentWindow();
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Themes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DefaultTheme
+    {
+        public DefaultTheme ()
+        {
+            InitializeComponent ();
+        }
+    }
+}

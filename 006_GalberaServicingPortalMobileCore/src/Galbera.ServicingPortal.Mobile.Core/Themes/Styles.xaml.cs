@@ -1,0 +1,10 @@
+using Xamarin.Forms.Xaml;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Themes {
+    [XamlFilePath("Themes/Styles.xaml")]
+    public partial class Styles : Xamarin.Forms.ResourceDictionary {
+        public Styles ( ) {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Views
+{
+    [XamlCompilation (XamlCompilationOptions.Compile)]
+    public partial class LandingView : ContentPage
+    {
+        public LandingView ()
+        {
+            InitializeComponent ();
+            NavigationPage.SetHasNavigationBar(this, false );         }
+    }
+}

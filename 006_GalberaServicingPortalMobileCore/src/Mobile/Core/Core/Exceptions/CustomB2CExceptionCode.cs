@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Exceptions
+{
+    public enum CustomB2CExceptionCode
+    {
+        PolicyNotFound
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Services.Navigation
+{
+    public interface ICustomNavigationService
+    {
+        void InitalizeRootNavigation();
+    }
+}

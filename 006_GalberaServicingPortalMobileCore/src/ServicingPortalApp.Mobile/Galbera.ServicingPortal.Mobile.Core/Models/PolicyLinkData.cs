@@ -1,0 +1,17 @@
+using System;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Models
+{
+    internal class PolicyLinkData
+    {
+        public string Uuid { get; set; }
+        public string PolicySource { get; set; }
+        public string PolicyNumber { get; set; }
+        public string PolicyKey { get; set; }
+        public string Vehicle { get; set; }
+        public string PolicyStatus { get; set; }
+        public string PolicyHeader { get; set; }
+        public int SortOrder { get; set; }
+        public DateTime EffectiveDate { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class DialogViewWithTwoButtonView : ContentView
+	{
+		public DialogViewWithTwoButtonView()
+		{
+			InitializeComponent();
+		}
+	}
+}
