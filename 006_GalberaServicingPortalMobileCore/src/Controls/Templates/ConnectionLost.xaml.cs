@@ -8,7 +8,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
     public partial class ConnectionLost : ContentView
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(
-            nameof(Command), typeof(CustomCommand), typeof(ButtonWithIndicator));
+            nameof(Command), typeof(CustomCommand), typeof(ConnectionLost));
 
         public ConnectionLost() 
             : base()

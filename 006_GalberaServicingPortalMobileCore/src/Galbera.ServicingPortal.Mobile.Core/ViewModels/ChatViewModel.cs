@@ -148,7 +148,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                     Regex pattern = new Regex(@"^(?:http(s)?:\/\/)?[\w.-]+(?:\.[\w\.-]+)+[\w\-\._~:/?#[\]@!\$&'\(\)\*\+,;=.]+$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                     if (pattern.IsMatch(hyperlink))
                     {
-                        DialogService.ShowDialog(nameof(Views.DialogView), new DialogParameters
+                        DialogService.ShowDialog(nameof(Views.Templates.DialogView), new DialogParameters
                                 {
                                     { "title", AppResources.Are_you_sure},
                                     { "message", AppResources.Chat_Hyperlink_Message},
@@ -231,7 +231,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
         protected override async Task OnBackPressed()
         {
 
-            DialogService.ShowDialog(nameof(Views.EndChatDialogView), new DialogParameters
+            DialogService.ShowDialog(nameof(Views.Templates.EndChatDialogView), new DialogParameters
                           {
                                     { "title", "End Chat?" },
                                     { "message", "You can keep this chat active while you browse the app." },

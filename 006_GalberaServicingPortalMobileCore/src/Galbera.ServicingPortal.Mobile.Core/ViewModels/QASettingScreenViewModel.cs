@@ -6,12 +6,9 @@ using Galbera.ServicingPortal.Mobile.Core.Core.APIClient;
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Core.Logic;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-using Galbera.ServicingPortal.Mobile.Core.Services.Payment;
-using Galbera.ServicingPortal.Mobile.Core.Services.Session;
 using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Galbera.ServicingPortal.Mobile.Core.Services;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-using Galbera.ServicingPortal.Mobile.Core.Services.RemoteSettingsService;
-using Galbera.ServicingPortal.Mobile.Core.Templates;
 using Galbera.ServicingPortal.Mobile.Core.Themes;
-using Galbera.ServicingPortal.Mobile.Core.Utils;
 using Galbera.ServicingPortal.Mobile.Core.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -18,6 +15,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views
         public PolicyDetailsView()
         {
             InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
         }
 
         private DataTemplate CreateDriverItemTemplate()

@@ -5,7 +5,6 @@ using Prism.DryIoc;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Services;
-using Galbera.ServicingPortal.Mobile.Core.Controls;
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient;
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;

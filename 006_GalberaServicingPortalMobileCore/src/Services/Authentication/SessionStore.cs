@@ -3,7 +3,6 @@ using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Services.GenesisChat;
-using Galbera.ServicingPortal.Mobile.Core.Services.Telemetry;
 using System;
 
 namespace Galbera.ServicingPortal.Mobile.Core.Services.Authentication

@@ -1,6 +1,5 @@
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-using Galbera.ServicingPortal.Mobile.Core.Services.Logger;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using System;

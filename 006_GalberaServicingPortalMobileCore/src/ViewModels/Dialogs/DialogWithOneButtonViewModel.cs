@@ -1,7 +1,6 @@
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-using Galbera.ServicingPortal.Mobile.Core.Services.Logger;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using System;

@@ -1,5 +1,4 @@
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
-using Galbera.ServicingPortal.Mobile.Core.Models.CustomConverter;
 
 namespace Galbera.ServicingPortal.Mobile.Core.Models.RequestModels
 {

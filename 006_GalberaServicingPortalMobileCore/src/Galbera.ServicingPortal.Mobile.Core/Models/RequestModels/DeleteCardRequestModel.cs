@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
-using Galbera.ServicingPortal.Mobile.Core.Models.CustomConverter;
 using System;
 using Xamarin.Essentials;
 

@@ -9,12 +9,8 @@ using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Helpers;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Models.RequestModels;
-using Galbera.ServicingPortal.Mobile.Core.Services.AboutApp;
-using Galbera.ServicingPortal.Mobile.Core.Services.Account;
 using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
 using Galbera.ServicingPortal.Mobile.Core.Services.Base;
-using Galbera.ServicingPortal.Mobile.Core.Services.E_Auto;
-using Galbera.ServicingPortal.Mobile.Core.Services.E_BikeBack;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
 using Galbera.ServicingPortal.Mobile.Core.Core.Security;
 

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Extensions;
 using Galbera.ServicingPortal.Mobile.Core.Helpers;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;

@@ -8,20 +8,18 @@ using Prism.Navigation;
 using Xamarin.Forms;
 using Galbera.ServicingPortal.Mobile.Core.Services.Preferences;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-using Galbera.ServicingPortal.Mobile.Core.Exceptions.ServiceException;
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Services.Keyboard;
 using Prism.Ioc;
 using Prism.DryIoc;
 using Galbera.ServicingPortal.Mobile.Core.Views;
+using Galbera.ServicingPortal.Mobile.Core.Views.Templates;
 using Galbera.ServicingPortal.Mobile.Core.Validation;
-using Galbera.ServicingPortal.Mobile.Core.Services.MobileApi;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Services.UserMigration;
 using Prism.Services.Dialogs;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Services.ApiServices;
 
 namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.Authentication
 {

@@ -24,7 +24,6 @@ using Galbera.ServicingPortal.Mobile.Core.Services.PollingManager;
 using Galbera.ServicingPortal.Mobile.Core.Services.ViewStoreRefresh;
 using Xamarin.Forms;
 using Xamarin.Essentials.Interfaces;
-using Galbera.ServicingPortal.Mobile.Core.ViewModels.CommonViews;
 using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
 
 namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements

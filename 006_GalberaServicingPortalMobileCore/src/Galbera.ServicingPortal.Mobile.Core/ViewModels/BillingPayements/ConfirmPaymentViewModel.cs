@@ -4,6 +4,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
     using System.Threading;
     using System.Threading.Tasks;
     using MvvmHelpers;
+    using BaseViewModel = Galbera.ServicingPortal.Mobile.Core.ViewModels.BaseViewModel;
 
     using Newtonsoft.Json;
 
@@ -20,15 +21,11 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
     using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
     using Galbera.ServicingPortal.Mobile.Core.Core.Events;
     using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-    using Galbera.ServicingPortal.Mobile.Core.CustomControl;
     using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
-    using Galbera.ServicingPortal.Mobile.Core.Factories.Interfaces;
     using Galbera.ServicingPortal.Mobile.Core.Helpers;
     using Galbera.ServicingPortal.Mobile.Core.Models;
-    using Galbera.ServicingPortal.Mobile.Core.Models.OIDC;
     using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
     using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-    using Galbera.ServicingPortal.Mobile.Core.Services.Policies;
     using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
     using Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment;
     using Galbera.ServicingPortal.Mobile.Core.ViewModels;

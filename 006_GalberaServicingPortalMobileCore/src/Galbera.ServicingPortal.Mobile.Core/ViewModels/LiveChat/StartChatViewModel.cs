@@ -4,10 +4,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
     using Prism.Navigation;
     using Prism.Services.Dialogs;
     using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
-    using Galbera.ServicingPortal.Mobile.Core.Core.Extensions;
     using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
     using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
-    using Galbera.ServicingPortal.Mobile.Core.Services.LiveChat;
 
     public class StartChatViewModel : BaseViewModel
     {

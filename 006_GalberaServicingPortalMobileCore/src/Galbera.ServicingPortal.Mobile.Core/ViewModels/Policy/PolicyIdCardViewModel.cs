@@ -12,7 +12,6 @@ using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
 using Galbera.ServicingPortal.Mobile.Core.Services.Policy;
 using Xamarin.Essentials.Interfaces;
-using Galbera.ServicingPortal.Mobile.Core.Services.DialogService;
 using Galbera.ServicingPortal.Mobile.Core.Services.Preferences;
 using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
 

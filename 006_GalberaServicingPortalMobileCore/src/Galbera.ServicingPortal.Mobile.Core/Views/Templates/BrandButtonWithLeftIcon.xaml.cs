@@ -15,7 +15,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
             BindableProperty.Create(
                 "ImageSource",
                 typeof(string),
-                typeof(ButtonWithLeftIcon));
+                typeof(BrandButtonWithLeftIcon));
 
         public string ImageSource
         {
@@ -26,7 +26,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
            BindableProperty.Create(
                "Text",
                typeof(string),
-               typeof(ButtonWithLeftIcon)
+               typeof(BrandButtonWithLeftIcon)
                );
         public string Text
         {
@@ -38,7 +38,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
            BindableProperty.Create(
                "Command",
                typeof(CustomCommand),
-               typeof(ButtonWithLeftIcon)
+               typeof(BrandButtonWithLeftIcon)
                );
         public CustomCommand Command
         {

@@ -7,7 +7,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
 {
     [SuppressMessage("ReSharper", "InconsistentNaming")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SAWebView : WebView
+    public partial class SAWebView : Xamarin.Forms.WebView
     {
         /// <summary>
         /// Custom header string to be applied to the request header.

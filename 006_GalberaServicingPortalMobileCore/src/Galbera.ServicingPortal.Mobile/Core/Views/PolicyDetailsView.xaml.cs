@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Galbera.ServicingPortal.Mobile.Core.Helpers;
 using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
-using Galbera.ServicingPortal.Mobile.Core.ValueConverters;
 using Galbera.ServicingPortal.Mobile.Core.Views.Templates;
 using Galbera.ServicingPortal.Mobile.Core.Services;
 using Xamarin.Forms;

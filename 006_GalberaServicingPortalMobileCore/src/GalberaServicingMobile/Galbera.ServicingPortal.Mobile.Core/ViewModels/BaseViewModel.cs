@@ -12,7 +12,6 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
     using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
     using Galbera.ServicingPortal.Mobile.Core.Core.Events;
     using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-    using Galbera.ServicingPortal.Mobile.Core.Core.Utilities;
     using Galbera.ServicingPortal.Mobile.Core.Enums;
     using Galbera.ServicingPortal.Mobile.Core.Helpers;
     using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Text;
 using Galbera.ServicingPortal.Mobile.Core.Constants;
 using Galbera.ServicingPortal.Mobile.Core.Enums;
-using Galbera.ServicingPortal.Mobile.Core.Extensions;
 using Xamarin.Forms;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using System.Net.Http.Headers;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Galbera.ServicingPortal.Mobile.Core.Enums;
 using Galbera.ServicingPortal.Mobile.Core.Helpers.Convertors;
-using Galbera.ServicingPortal.Mobile.Core.Models.CustomConverter;
 using System;
 
 namespace Galbera.ServicingPortal.Mobile.Core.Models

@@ -1,5 +1,4 @@
 using Galbera.ServicingPortal.Mobile.Core.Helpers.Convertors;
-using Galbera.ServicingPortal.Mobile.Core.Models.CustomConverter;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -11,7 +11,6 @@ using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;
 using Galbera.ServicingPortal.Mobile.Core.Core.Events;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Core.Models.GenericModels.Authentication;
 using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
 using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;

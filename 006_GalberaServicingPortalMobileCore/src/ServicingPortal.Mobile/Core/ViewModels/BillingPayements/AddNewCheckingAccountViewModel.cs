@@ -2,7 +2,6 @@ using Prism.Navigation;
 using Prism.Services.Dialogs;
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Extensions;
 using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Resources.Resx;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;

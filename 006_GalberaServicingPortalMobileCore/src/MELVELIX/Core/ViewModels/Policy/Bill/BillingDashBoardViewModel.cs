@@ -7,7 +7,6 @@ using Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Core.Commands;
 using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;
 using Galbera.ServicingPortal.Mobile.Core.Core.Loggers;
-using Galbera.ServicingPortal.Mobile.Core.Core.PaymentService;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Enums;
 using Galbera.ServicingPortal.Mobile.Core.Exceptions;
@@ -18,7 +17,6 @@ using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
 using Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment;
 using Galbera.ServicingPortal.Mobile.Core.Services.Policy;
 
-using Galbera.ServicingPortal.Mobile.Core.ViewModels.Policy.Bill;
 
 using System;
 using System.Collections.Generic;

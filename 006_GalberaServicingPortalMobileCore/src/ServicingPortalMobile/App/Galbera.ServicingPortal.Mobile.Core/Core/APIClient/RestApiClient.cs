@@ -1,6 +1,5 @@
 using DryIoc;
 using Essentials = Xamarin.Essentials;
-using Ensighten;
 using MvvmHelpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -18,7 +17,6 @@ using Galbera.ServicingPortal.Mobile.Core.Models;
 using Galbera.ServicingPortal.Mobile.Core.Resources;
 using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
 using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
-using Galbera.ServicingPortal.Mobile.Core.Services.Messenger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
