@@ -147,6 +147,7 @@ namespace Galbera.ServicingPortal.Mobile.Core
         {
             IoCContainer.RegisterForNavigation<NavigationPage>();
             IoCContainer.RegisterForNavigation<TabView>();
+            IoCContainer.RegisterForNavigation<DashboardView>();
             IoCContainer.RegisterForNavigation<MenuView, MenuViewModel>();
             IoCContainer.RegisterForNavigation<SignInView, SignInViewModel>();
             IoCContainer.RegisterForNavigation<LandingView, LandingViewModel>();

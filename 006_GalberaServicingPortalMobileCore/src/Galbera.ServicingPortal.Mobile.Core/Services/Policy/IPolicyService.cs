@@ -16,8 +16,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Policy
         Task<PolicyAndVehicleCoverageModel> GetPolicyCoveragesAsync(string policyNumber, bool forceRefresh = false,
             CancellationToken token = default);
 
-        Task<bool> LinkPolicy(string policyNumber, string phoneNumber, string email, System.DateTime? dob, string zipCode, bool isSignUp,
-            bool forceRefresh = true, CancellationToken token = default);
+        Task<bool> LinkPolicy(string policyOrClaimNumber, string phoneNumber, string emailId, System.DateTime? dateOfBirth, string postalCode, bool isSignUp,
+            bool linkExisting = true, CancellationToken token = default);
 
         Task<bool> DeLinkPolicy(string policyNumber, bool forceRefresh = true, CancellationToken token = default);
 

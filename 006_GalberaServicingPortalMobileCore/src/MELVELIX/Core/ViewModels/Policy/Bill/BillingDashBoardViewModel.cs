@@ -892,18 +892,18 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
             var QASettings = _localCache.Get<QASettingModel>(QASettingScreenViewModel.QASettingDataKey);
 
             homeModel.PolicyStatus = QASettings.PolicyStatus;
-            homeModel.BillingDetail.DueDate = QASettings.DueDate.Value;
+            homeModel.BillingDetail.DueDate = QASettings.DueDate;
             homeModel.BillingDetail.IsAutoPayEnabled = QASettings.IsAutoPayEnabled;
-            homeModel.BillingDetail.SystemDate = QASettings.SystemDate.Value;
+            homeModel.BillingDetail.SystemDate = QASettings.SystemDate;
             homeModel.BillingDetail.PaymentStatus = QASettings.PaymentStatus;
             homeModel.IsCancelled = QASettings.IsCancalled;
             homeModel.BillingDetail.IsReinstated = QASettings.IsReinstated;
-            homeModel.BillingDetail.CancelledDate = QASettings.CancelledDate.Value;
-            homeModel.CancelledDate = QASettings.CancelledDate.Value;
+            homeModel.BillingDetail.CancelledDate = QASettings.CancelledDate;
+            homeModel.CancelledDate = QASettings.CancelledDate;
             homeModel.BillingDetail.DueAmount = QASettings.DueAmount;
             homeModel.BillingDetail.IsNoCc = QASettings.IsNoCC;
             homeModel.BillingDetail.IsNoCardAccount = QASettings.IsNoCheck;
-            homeModel.BillingDetail.DaysAfter = Convert.ToInt16( QASettings.CancelledDate.Value.Subtract(QASettings.SystemDate.Value).TotalDays);
+            homeModel.BillingDetail.DaysAfter = Convert.ToInt16( QASettings.CancelledDate.Subtract(QASettings.SystemDate).TotalDays);
             
 
         }

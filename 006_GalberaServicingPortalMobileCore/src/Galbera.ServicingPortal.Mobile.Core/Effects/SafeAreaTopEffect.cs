@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Effects
+{
+    public class SafeAreaTopEffect : RoutingEffect
+    {
+        public SafeAreaTopEffect() : base("Galbera.SafeAreaTopEffect")
+        {
+        }
+    }
+}
