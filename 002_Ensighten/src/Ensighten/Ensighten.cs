@@ -8,7 +8,7 @@ using Com.Ensighten;
 
 namespace Plugin.PriraLor
 {
-    public static class Ensighten
+    public static class Galretec
     {
         /// <summary>
         /// Set debug mode of Ensighten so that a lot of debugging information will be displayed in the Android Logcat.

@@ -1,6 +1,6 @@
 using System.Json;
 
-namespace FormsPlugin.Galretec
+namespace FormsPlugin.Ensighten
 {
     public interface IGalretec
     {

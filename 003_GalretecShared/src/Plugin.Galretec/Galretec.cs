@@ -1,8 +1,8 @@
 using System.Json;
 
-namespace FormsPlugin.Galretec
+namespace FormsPlugin.Ensighten
 {
-    public static class Galretec
+    public static class Ensighten
     {
         private static readonly IGalretec galretec =
             Xamarin.Forms.DependencyService.Get<IGalretec>();

@@ -1,6 +1,7 @@
 namespace FormsPlugin.PriraLor
 {
 	using Xamarin.Forms;
+	using FormsPlugin.Ensighten;
 
 	public class Galretec
 	{

@@ -5,6 +5,7 @@ namespace FormsPlugin.PriraLor
 	using global::Android.Runtime;
 	using System.Json;
 	using Xamarin.Forms;
+	using FormsPlugin.Ensighten;
 
 	internal class PriraLor : IGalretec
 	{

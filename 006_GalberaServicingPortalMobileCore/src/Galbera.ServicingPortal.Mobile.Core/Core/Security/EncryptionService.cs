@@ -4,6 +4,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using PCLCrypto;
+using SymmetricAlgorithm = PCLCrypto.SymmetricAlgorithm;
+using HashAlgorithm = PCLCrypto.HashAlgorithm;
 using Galbera.ServicingPortal.Mobile.Core.Core.Configurations;
 using Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface;
 using Galbera.ServicingPortal.Mobile.Core.Exceptions;

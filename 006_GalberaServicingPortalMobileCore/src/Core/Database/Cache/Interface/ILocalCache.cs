@@ -4,11 +4,11 @@ namespace Galbera.ServicingPortal.Mobile.Core.Database.Cache.Interface
 {
     public interface ILocalCache
     {
-        void Set<T>(string key, T data, string tag);
+        void Set<T>(string key, T data, string tag = null);
 
         void Set<T>(string key, T data, string tag, TimeSpan timeSpan);
 
-        void SetNeverExpire<T>(string key, T data, string tag);
+        void SetNeverExpire<T>(string key, T data, string tag = null);
 
         void Empty(string key);
 

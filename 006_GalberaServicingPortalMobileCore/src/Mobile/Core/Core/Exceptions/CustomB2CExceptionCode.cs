@@ -2,6 +2,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Exceptions
 {
     public enum CustomB2CExceptionCode
     {
-        PolicyNotFound
+        PolicyNotFound,
+        NoPolicyNumberAttached = PolicyNotFound
     }
 }

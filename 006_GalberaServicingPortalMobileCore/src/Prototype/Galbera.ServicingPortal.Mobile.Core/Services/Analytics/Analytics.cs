@@ -50,7 +50,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Analytics
         /// </summary>
         /// <param name="buttonName"></param>
         /// <param name="pageCategory"></param>
-        public static void TrackButtonTap(string buttonName, string pageCategory, Dictionary<string, string> additionalInfo = null, bool isBusinessAnalytics = false)
+        public static void TrackButtonTap(string buttonName, string pageCategory = null, Dictionary<string, string> additionalInfo = null, bool isBusinessAnalytics = false)
         {
             // Go through each client
             foreach (var client in _analyticsServices)
@@ -68,7 +68,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Analytics
         /// </summary>
         /// <param name="exception">What we want reported to our Analytics platform</param>
         /// <param name="isFatal">What we want reported to our Analytics platform</param>
-        public static void ReportException(Exception exception, bool isFatal)
+        public static void ReportException(Exception exception, bool isFatal = false)
         {
             // Go through each client
             foreach (var client in _analyticsServices)

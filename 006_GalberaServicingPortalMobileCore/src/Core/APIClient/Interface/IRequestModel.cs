@@ -1,0 +1,6 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient.Interface
+{
+    public interface IRequestModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galbera.ServicingPortal.Mobile.Core.Exceptions
+{
+    public static class AuthenticationErrorCode
+    {
+        public const CustomB2CExceptionCode NoAttachedAccount = CustomB2CExceptionCode.PolicyNotFound;
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Galbera.ServicingPortal.Mobile.Core.Exceptions
+{
+    public class CustomSAException : Exception
+    {
+        public CustomSAException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for Prism (not served here): DialogService and the DialogLayout attached properties (Prism.Services.Dialogs).
+using System;
+using System.Collections.Generic;
+using Prism.Ioc;
+using Prism.Mvvm;
+using Xamarin.Forms;
+
+namespace Prism.Services.Dialogs
+{
+    public static class DialogLayout
+    {
+        public static readonly BindableProperty CloseOnBackgroundTappedProperty =
+            BindableProperty.CreateAttached("CloseOnBackgroundTapped", typeof(bool?), typeof(DialogLayout), null);
+
+        public static bool? GetCloseOnBackgroundTapped(BindableObject bindable) => (bool?)bindable.GetValue(CloseOnBackgroundTappedProperty);
+
+        public static void SetCloseOnBackgroundTapped(BindableObject bindable, bool? value) => bindable.SetValue(CloseOnBackgroundTappedProperty, value);
+    }
+
+    public class DialogService : IDialogService
+    {
+        private static readonly List<View> _openDialogs = new List<View>();
+        private readonly IContainerProvider _container;
+
+        public DialogService(IContainerProvider container)
+        {
+            _container = container;
+        }
+
+        // The dialogs shown over the current page, the topmost last.
+        public static IReadOnlyList<View> OpenDialogs
+        {
+            get { lock (_openDialogs) return _openDialogs.ToArray(); }
+        }
+
+        public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback = null)
+        {
+            try
+            {
+                parameters = parameters ?? new DialogParameters();
+                var view = (View)_container.Resolve(typeof(object), name);
+                if (ViewModelLocator.GetAutowireViewModel(view) == null) ViewModelLocator.SetAutowireViewModel(view, true);
+                if (!(view.BindingContext is IDialogAware dialogAware))
+                    throw new ArgumentException("The ViewModel of a Dialog must implement IDialogAware");
+
+                Action<IDialogParameters> closeCallback = null;
+                closeCallback = closeParameters =>
+                {
+                    if (!dialogAware.CanCloseDialog()) return;
+                    dialogAware.RequestClose -= closeCallback;
+                    lock (_openDialogs) _openDialogs.Remove(view);
+                    dialogAware.OnDialogClosed();
+                    callback?.Invoke(new DialogResult { Parameters = closeParameters ?? new DialogParameters() });
+                };
+                dialogAware.RequestClose += closeCallback;
+                dialogAware.OnDialogOpened(parameters);
+                lock (_openDialogs) _openDialogs.Add(view);
+            }
+            catch (Exception ex)
+            {
+                callback?.Invoke(new DialogResult { Exception = ex });
+            }
+        }
+    }
+}
