@@ -25,8 +25,12 @@ namespace Android.Content
     {
         protected Context() { }
         protected Context(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public const string AccessibilityService = "accessibility";
+        public const string InputMethodService = "input_method";
         public virtual AssetManager Assets { get; } = new AssetManager();
         public virtual Resources Resources { get; } = new Resources();
+        public virtual Java.Lang.Object GetSystemService(string name) =>
+            name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
     }
 
     [Register("android/content/ContextWrapper", DoNotGenerateAcw = true)]
@@ -79,7 +83,12 @@ namespace Android.App
     {
         public Activity() { }
         protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        Android.Views.Window window;
         public Application Application => (Application)Application.Context;
+        public Android.Views.Window Window => window ?? (window = new Android.Views.Window(this));
+        public Android.Views.View CurrentFocus => null;   // nothing holds the input focus on this host
+        // What the system calls to start the activity (Android's performCreate): runs the activity's OnCreate.
+        public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
@@ -102,6 +111,8 @@ namespace Android.App
 
 namespace Android.OS
 {
+    public interface IBinder : IJavaObject { }
+
     [Register("android/os/Bundle", DoNotGenerateAcw = true)]
     public class Bundle : Java.Lang.Object { }
 
@@ -253,6 +264,7 @@ namespace Android.Views
     [Register("android/view/View", DoNotGenerateAcw = true)]
     public class View : Java.Lang.Object
     {
+        static readonly Java.Interop.JniPeerMembers _members = new XAPeerMembers("android/view/View", typeof(View));
         public View(Context context) { Context = context; }
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Context Context { get; }
@@ -270,7 +282,14 @@ namespace Android.Views
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
+        public Android.OS.IBinder WindowToken => null;   // no window is attached on this host
         public void SetWillNotDraw(bool willNotDraw) => WillNotDraw = willNotDraw;
+        public unsafe void AnnounceForAccessibility(string text)
+        {
+            var __args = stackalloc Java.Interop.JniArgumentValue[1];
+            __args[0] = new Java.Interop.JniArgumentValue(JNIEnv.NewString(text));
+            _members.InstanceMethods.InvokeVirtualVoidMethod("announceForAccessibility.(Ljava/lang/CharSequence;)V", this, __args);
+        }
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public void SetBackgroundResource(int resid) { if (resid == 0) Background = null; }
         public void SetBackgroundDrawable(Drawable d) => Background = d;
@@ -292,6 +311,34 @@ namespace Android.Views
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
             public int Height { get; set; }
+        }
+    }
+}
+
+namespace Android.Views
+{
+    [Register("android/view/Window", DoNotGenerateAcw = true)]
+    public class Window : Java.Lang.Object
+    {
+        public Window(Android.Content.Context context) { DecorView = new ViewGroup(context); }
+        public View DecorView { get; }
+    }
+}
+
+namespace Android.Views.InputMethods
+{
+    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+
+    [Register("android/view/inputmethod/InputMethodManager", DoNotGenerateAcw = true)]
+    public sealed class InputMethodManager : Java.Lang.Object
+    {
+        static readonly Java.Interop.JniPeerMembers _members = new XAPeerMembers("android/view/inputmethod/InputMethodManager", typeof(InputMethodManager));
+        public unsafe bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
+        {
+            var __args = stackalloc Java.Interop.JniArgumentValue[2];
+            __args[0] = new Java.Interop.JniArgumentValue(windowToken?.Handle ?? IntPtr.Zero);
+            __args[1] = new Java.Interop.JniArgumentValue((int)flags);
+            return _members.InstanceMethods.InvokeVirtualBooleanMethod("hideSoftInputFromWindow.(Landroid/os/IBinder;I)Z", this, __args);
         }
     }
 }

@@ -384,12 +384,9 @@ namespace Xamarin.Forms.Xaml
                 if (value is IMarkupExtension ext && !m.Type.IsInstanceOfType(value)) value = ext.ProvideValue(sp);
                 if (value is NoValue) return;
                 if (obj is Setter && m.Name == "Value" && (value is BindingBase || value is DynamicResource)) { m.Set(value); return; }
-                if (value is BindingBase binding && !m.Type.IsInstanceOfType(value))
-                {
-                    if (m.Property == null || !(obj is BindableObject bo)) throw Error($"Cannot assign a Binding to property \"{m.Name}\": it is not a BindableProperty", li);
-                    bo.SetBinding(m.Property, binding);
-                    return;
-                }
+                if (value is BindingBase binding && m.Property != null && obj is BindableObject bo) { bo.SetBinding(m.Property, binding); return; }
+                if (value is BindingBase && !m.Type.IsInstanceOfType(value))
+                    throw Error($"Cannot assign a Binding to property \"{m.Name}\": it is not a BindableProperty", li);
                 if (value is DynamicResource dyn && !m.Type.IsInstanceOfType(value) && !(obj is Setter))
                 {
                     if (!sp.TryFindResource(dyn.Key, out var res)) throw Error($"DynamicResource not found for key {dyn.Key}", li);
@@ -398,7 +395,7 @@ namespace Xamarin.Forms.Xaml
                 }
                 var type = obj is Setter setter && m.Name == "Value" && setter.Property != null ? setter.Property.ReturnType : m.Type;
                 if (value is string str && type == typeof(BindableProperty)) value = ResolveBindableProperty(str, e, frame, li);
-                else if (value is string name2 && type != typeof(string) && !type.IsValueType && typeof(Element).IsAssignableFrom(type))
+                else if (value is string name2 && type != typeof(string) && typeof(VisualElement).IsAssignableFrom(type))
                 {
                     deferred.Add(() => m.Set(scope.FindByName(name2) ?? throw Error($"Can not find the object referenced by `{name2}`", li)));
                     return;

@@ -7,6 +7,7 @@ using Android.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Galbera.ServicingPortal.Mobile.Core.Helpers;
+using Galbera.ServicingPortal.Mobile.Core.Views.Templates;
 using Galbera.ServicingPortal.Mobile.Android.CustomRenderers;
 
 [assembly: ExportRenderer(typeof(CustomEditor), typeof(CustomEditorRenderer))]

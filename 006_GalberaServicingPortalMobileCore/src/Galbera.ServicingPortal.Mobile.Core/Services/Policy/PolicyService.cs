@@ -80,7 +80,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Policy
             }
         }
 
-        public async Task<bool> LinkPolicy(string policyNumber, string phoneNumber, string email, DateTime? dob, string zipCode, bool isSignUp, bool forceRefresh = true, CancellationToken token = default)
+        public async Task<bool> LinkPolicy(string policyOrClaimNumber, string phoneNumber, string emailId, DateTime? dateOfBirth, string postalCode, bool isSignUp, bool linkExisting = true, CancellationToken token = default)
         {
             var url = UriHelper.CombineUri(BaseUrl, "policy", "link");
             _logger.Log($"Linking policy with url: {url}");
@@ -88,13 +88,13 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Policy
             try
             {
                 var requestModel = new LinkPolicyRequestModel();
-                requestModel.LinkedByValue = !string.IsNullOrEmpty(policyNumber) ? 1 : !string.IsNullOrEmpty(phoneNumber) ? 2 : 3;
-                requestModel.PolicyNumber = policyNumber;
+                requestModel.LinkedByValue = !string.IsNullOrEmpty(policyOrClaimNumber) ? 1 : !string.IsNullOrEmpty(phoneNumber) ? 2 : 3;
+                requestModel.PolicyNumber = policyOrClaimNumber;
                 requestModel.PhoneNumber = phoneNumber;
-                requestModel.Email = email;
-                requestModel.Dob = dob;
-                requestModel.ZipCode = zipCode;
-                var response = await _restAPIClient.PostAsync<SAResponseModel<bool>, LinkPolicyRequestModel>(url, requestModel, AccessToken, forceRefresh, false, token);
+                requestModel.Email = emailId;
+                requestModel.Dob = dateOfBirth;
+                requestModel.ZipCode = postalCode;
+                var response = await _restAPIClient.PostAsync<SAResponseModel<bool>, LinkPolicyRequestModel>(url, requestModel, AccessToken, true, false, token);
                 _logger.Log("user linked the policy succesfully");
                 _localCache.Empty(CacheKeyConstants.PolicySummaryCacheKey);
                 return response?.Result ?? false;
