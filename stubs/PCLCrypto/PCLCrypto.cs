@@ -9,10 +9,7 @@ namespace PCLCrypto
 
     public enum HashAlgorithm { Md5 }
 
-    public interface ICryptographicKey
-    {
-        int KeySize { get; }
-    }
+    public interface ICryptographicKey { }
 
     public interface ISymmetricKeyAlgorithmProvider
     {
@@ -59,7 +56,6 @@ namespace PCLCrypto
         class AesKey : ICryptographicKey
         {
             public byte[] Material;
-            public int KeySize => Material.Length * 8;
         }
 
         class AesProviderFactory : ISymmetricKeyAlgorithmProviderFactory, ISymmetricKeyAlgorithmProvider

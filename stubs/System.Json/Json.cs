@@ -85,8 +85,6 @@ namespace System.Json
             foreach (var i in items) this[i.Key] = i.Value;
         }
 
-        public int Count => items.Count;
-
         public JsonValue this[string key]
         {
             get => items.First(i => i.Key == key).Value;

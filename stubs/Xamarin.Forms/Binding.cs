@@ -132,7 +132,7 @@ namespace Xamarin.Forms
             if (Mode == BindingMode.OneTime) return;
             var name = listened.FirstOrDefault(l => ReferenceEquals(l.obj, sender)).name;
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name || (name == "Item" && e.PropertyName.StartsWith("Item")))
-                Apply();
+                Device.BeginInvokeOnMainThread(Apply);
         }
 
         public void Apply()

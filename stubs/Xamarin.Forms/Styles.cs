@@ -54,7 +54,7 @@ namespace Xamarin.Forms
             inner.Add(key, value);
             OnValuesChanged();
         }
-        public void Add(Style style) => this[style.Class ?? style.TargetType.FullName] = style;
+        public void Add(Style style) => this[style.TargetType.FullName] = style;
         public void Add(ResourceDictionary mergedResourceDictionary) => merged.Add(mergedResourceDictionary);
         public void Add(KeyValuePair<string, object> item) => Add(item.Key, item.Value);
         public void Clear() { inner.Clear(); OnValuesChanged(); }

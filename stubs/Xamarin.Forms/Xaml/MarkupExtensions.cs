@@ -72,7 +72,7 @@ namespace Xamarin.Forms.Xaml
             if (dot < 0) throw new XamlParseException("Syntax for x:Static is [Member=][prefix:]typeName.staticMemberName", serviceProvider.Line());
             var type = serviceProvider.Get<IXamlTypeResolver>().Resolve(Member.Substring(0, dot), serviceProvider);
             var name = Member.Substring(dot + 1);
-            const BindingFlags flags = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy; // XamlC reaches internal resx members
             var p = type.GetProperty(name, flags);
             if (p != null) return p.GetValue(null);
             var f = type.GetField(name, flags);

@@ -22,9 +22,10 @@ namespace Xamarin.Forms.Xaml
             return view;
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TXaml LoadFromXaml<TXaml>(this TXaml view, string xaml)
         {
-            new XamlLoader(view.GetType().Assembly, "xaml").LoadRoot(view, XDocument.Parse(xaml, LoadOptions.SetLineInfo).Root);
+            new XamlLoader(Assembly.GetCallingAssembly(), "xaml").LoadRoot(view, XDocument.Parse(xaml, LoadOptions.SetLineInfo).Root);
             return view;
         }
     }
@@ -193,6 +194,7 @@ namespace Xamarin.Forms.Xaml
                 return obj;
             Fill(obj, e, new Frame(obj, up), scope);
             if (obj is IOnPlatformValue op) return op.Value;
+            if (obj is IMarkupExtension me) return me.ProvideValue(Provider(e, up, scope, null, null));
             return obj;
         }
 

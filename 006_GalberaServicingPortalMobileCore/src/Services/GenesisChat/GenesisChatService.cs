@@ -61,7 +61,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.GenesisChat
             _logger.Log($"Fetching data form url: {url}");
             try
             {
-                var response = await _restAPIClient.GetAsync<ChatMessagesModel>(url);
+                var response = await _restAPIClient.GetAsync<ChatMessagesModel>(url, "", CancellationToken.None);
                 _logger.Log($"All messages fetched succcesfully");
                 return response;
             }
@@ -78,7 +78,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.GenesisChat
             _logger.Log($"Fetching data form url: {url}");
             try
             {
-                var response = await _restAPIClient.GetAsync<ChatMessagesModel>(url);
+                var response = await _restAPIClient.GetAsync<ChatMessagesModel>(url, "", CancellationToken.None);
                 _logger.Log($"Message history fetched succcesfully");
                 return response;
             }

@@ -350,7 +350,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
                 bool isError = false;
 
-                var dateParts = DateOfBirth.Split("/");
+                var dateParts = DateOfBirth.Split('/');
 
                 if (dateParts == null || dateParts.Length != 3)
                 {

@@ -335,7 +335,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 }
 
                 bool isInvalidDate = false;
-                var expiryDateText = CardExpirationDate.Split("/");
+                var expiryDateText = CardExpirationDate.Split('/');
 
                 if (expiryDateText.Length != 2)
                 {

@@ -1,0 +1,87 @@
+// The phone's UI thread: one thread running queued work (Device.BeginInvokeOnMainThread, Essentials MainThread, async continuations).
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace AndroidHost
+{
+    sealed class MainLooper : SynchronizationContext
+    {
+        readonly ConcurrentQueue<(SendOrPostCallback, object)> local = new ConcurrentQueue<(SendOrPostCallback, object)>();
+        readonly Stopwatch clock = Stopwatch.StartNew();
+        long lastWork;
+        int operations;
+        volatile bool stopping;
+
+        public Thread Thread { get; private set; }
+        public Action<Exception> Crashed;
+        public int Operations => Volatile.Read(ref operations);   // async void methods started on the UI thread and not yet finished
+        public TimeSpan Quiet => clock.Elapsed - TimeSpan.FromTicks(Interlocked.Read(ref lastWork));
+
+        public void Start()
+        {
+            var ready = new ManualResetEventSlim();
+            Thread = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                Device.SetMainThread(Thread.CurrentThread);
+                Xamarin.Essentials.MainThread.Dispatcher = Device.BeginInvokeOnMainThread;
+                ready.Set();
+                while (!stopping) Step();
+            }) { IsBackground = true, Name = "main" };
+            Thread.Start();
+            ready.Wait();
+        }
+
+        public void Stop() => stopping = true;
+
+        void Step()
+        {
+            bool ran = false;
+            try
+            {
+                while (local.TryDequeue(out var w)) { ran = true; w.Item1(w.Item2); }
+                ran |= Device.RunOne(TimeSpan.FromMilliseconds(15));
+            }
+            catch (Exception e) { ran = true; Crashed?.Invoke(e); }
+            if (ran) Interlocked.Exchange(ref lastWork, clock.Elapsed.Ticks);
+        }
+
+        // From the UI thread work is queued here; from other threads it goes to Device's main-thread queue.
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            if (Thread.CurrentThread == Thread) local.Enqueue((d, state));
+            else Device.BeginInvokeOnMainThread(() => d(state));
+        }
+
+        public override void Send(SendOrPostCallback d, object state) => Invoke(() => { d(state); return 0; });
+
+        public override SynchronizationContext CreateCopy() => this;
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
+        public T Invoke<T>(Func<T> f)
+        {
+            if (Thread.CurrentThread == Thread) return f();
+            var tcs = new TaskCompletionSource<T>();
+            Device.BeginInvokeOnMainThread(() => { try { tcs.SetResult(f()); } catch (Exception e) { tcs.SetException(e); } });
+            return tcs.Task.GetAwaiter().GetResult();
+        }
+
+        // Runs the loop until the app is idle: no work for 300 ms and no async void method pending, or 5 s without work; at most `cap`.
+        public void Settle(TimeSpan cap)
+        {
+            var start = clock.Elapsed;
+            Thread.Sleep(30);
+            while (clock.Elapsed - start < cap)
+            {
+                var quiet = Quiet;
+                if (quiet > TimeSpan.FromMilliseconds(300) && (Operations <= 0 || quiet > TimeSpan.FromSeconds(5))) return;
+                Thread.Sleep(30);
+            }
+        }
+    }
+}
