@@ -155,7 +155,7 @@ namespace Xamarin.Forms.Xaml
         object Create(XElement e, Frame up, NameScope scope)
         {
             var type = ResolveType(e.Name.NamespaceName, e.Name.LocalName, e, e);
-            if (typeof(DataTemplate).IsAssignableFrom(type)) return CreateTemplate(e, type, up, scope);
+            if (typeof(DataTemplate).IsAssignableFrom(type) && type.GetConstructor(new[] { typeof(Func<object>) }) != null) return CreateTemplate(e, type, up, scope);
             object obj;
             try
             {

@@ -16,6 +16,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
+            DriverListView.ItemTemplate = CreateDriverItemTemplate();
+            VehicleListView.ItemTemplate = CreateVehicleItemTemplate();
         }
 
         private DataTemplate CreateDriverItemTemplate()
