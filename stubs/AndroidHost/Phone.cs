@@ -18,11 +18,13 @@ namespace AndroidHost
 {
     public sealed class Phone : IDisposable
     {
-        sealed class Alert
+        // Debug/Trace output (Android's logcat): the first line of each message.
+        sealed class Logcat : System.Diagnostics.TraceListener
         {
-            public string Title, Message;
-            public string[] Buttons;
-            public Action<string> Answer;
+            readonly Action<string> note;
+            public Logcat(Action<string> note) { this.note = note; }
+            public override void Write(string message) { }
+            public override void WriteLine(string message) => note("LOG " + message?.Split('\n')[0].Trim());
         }
 
         // One shown element: its line on the screen and what `tap`/`type` can find it by.
@@ -37,30 +39,23 @@ namespace AndroidHost
         readonly MainLooper looper = new MainLooper();
         readonly List<string> news = new List<string>();
         readonly string headAssembly;
+        readonly Logcat logcat;
         Activity activity;
-        Alert alert;
 
-        public Phone(string headAssembly = "Galbera.ServicingPortal.Mobile.Android") { this.headAssembly = headAssembly; }
+        public Phone(string headAssembly = "Galbera.ServicingPortal.Mobile.Android")
+        {
+            this.headAssembly = headAssembly;
+            logcat = new Logcat(Note);
+        }
 
         public TimeSpan SettleCap { get; set; } = TimeSpan.FromSeconds(30);
 
         public void Start()
         {
-            DeviceRecorder.Requested += r => Note(r.ToString());
-            JniCallLog.CallRecorded += c => Note("JNI " + c);
+            DeviceRecorder.Requested += OnDeviceRequest;
+            JniCallLog.CallRecorded += OnJniCall;
+            System.Diagnostics.Trace.Listeners.Add(logcat);
             looper.Crashed = e => Note("CRASH " + Describe(e));
-            Page.AlertRequested = (page, title, message, accept, cancel) =>
-            {
-                var tcs = new TaskCompletionSource<bool>();
-                alert = new Alert { Title = title, Message = message, Buttons = new[] { accept, cancel }.Where(b => b != null).ToArray(), Answer = b => tcs.TrySetResult(b != null && b == accept) };
-                return tcs.Task;
-            };
-            Page.ActionSheetRequested = (page, title, cancel, destruction, buttons) =>
-            {
-                var tcs = new TaskCompletionSource<string>();
-                alert = new Alert { Title = title, Buttons = buttons.Concat(new[] { destruction, cancel }).Where(b => b != null).ToArray(), Answer = b => tcs.TrySetResult(b ?? cancel) };
-                return tcs.Task;
-            };
             looper.Start();
             looper.Invoke(() =>
             {
@@ -73,7 +68,16 @@ namespace AndroidHost
             looper.Settle(SettleCap);
         }
 
-        public void Dispose() => looper.Stop();
+        public void Dispose()
+        {
+            looper.Stop();
+            DeviceRecorder.Requested -= OnDeviceRequest;
+            JniCallLog.CallRecorded -= OnJniCall;
+            System.Diagnostics.Trace.Listeners.Remove(logcat);
+        }
+
+        void OnDeviceRequest(DeviceRequest request) => Note(request.ToString());
+        void OnJniCall(JniCall call) => Note("JNI " + call);
 
         void Note(string line) { lock (news) news.Add(line); }
 
@@ -162,17 +166,10 @@ namespace AndroidHost
             return string.Join(" > ", names);
         }
 
-        // What the user can see and reach now: an alert alone, else the topmost Prism dialog alone, else the menu (when open) and the page.
+        // What the user can see and reach now: the topmost Prism dialog alone, else the menu (when open) and the page.
         List<Item> Items()
         {
             var items = new List<Item>();
-            if (alert != null)
-            {
-                var a = alert;
-                items.Add(new Item { Line = $"--- alert: {a.Title} / {a.Message}" });
-                foreach (var b in a.Buttons) items.Add(new Item { Depth = 1, Line = "Button: " + b, Text = b, Tap = () => { alert = null; a.Answer(b); } });
-                return items;
-            }
             var dialog = DialogService.OpenDialogs.LastOrDefault();
             if (dialog != null)
             {
@@ -206,7 +203,6 @@ namespace AndroidHost
                     if (tp.CurrentPage != null) AddPage(items, tp.CurrentPage, depth);
                     break;
                 default:
-                    foreach (var t in page.ToolbarItems) { var ti = t; items.Add(new Item { Depth = depth, Line = "Toolbar: " + ti.Text, Text = ti.Text, Element = ti, Tap = ti.SendClicked }); }
                     foreach (var child in ((IElementController)page).LogicalChildren.ToList()) AddElement(items, child, depth);
                     break;
             }
@@ -261,7 +257,7 @@ namespace AndroidHost
                 else AddElement(items, child, depth);
         }
 
-        // A tap lands on the element, else on the nearest parent that reacts to taps (gesture, list row, selectable item).
+        // A tap lands on the element, else on the nearest parent that reacts to taps (gesture or list row).
         static void TapElement(Element e)
         {
             switch (e)
@@ -278,7 +274,6 @@ namespace AndroidHost
                     return;
                 }
                 if (x is Cell cell && cell.Parent is ListView lv) { lv.NotifyRowTapped(lv.RealizedCells.ToList().IndexOf(cell)); return; }
-                if (x.Parent is CollectionView cv && cv.SelectionMode != SelectionMode.None) { cv.SelectedItem = x.BindingContext; return; }
             }
         }
 
@@ -310,10 +305,9 @@ namespace AndroidHost
             return null;
         }
 
-        // The hardware back key: closes an alert, the open menu, else the page may handle it; otherwise Prism goes back.
+        // The hardware back key: closes the open menu, else the page may handle it; otherwise Prism goes back.
         string Back()
         {
-            if (alert != null) { var a = alert; alert = null; a.Answer(null); return null; }
             if (DialogService.OpenDialogs.Count > 0) return "a dialog is open: answer it with one of its buttons";
             var app = Application.Current;
             var top = app?.ModalStack.LastOrDefault() ?? app?.MainPage;

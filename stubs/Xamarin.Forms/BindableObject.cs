@@ -58,6 +58,8 @@ namespace Xamarin.Forms
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
             => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator) { IsAttached = true };
 
+        internal object GetDefaultValue(BindableObject bindable) => DefaultValueCreator != null ? DefaultValueCreator(bindable) : DefaultValue;
+
         public override string ToString() => (DeclaringType?.Name + ".") + PropertyName;
     }
 
@@ -86,7 +88,7 @@ namespace Xamarin.Forms
         {
             if (!slots.TryGetValue(p, out var s) && create)
             {
-                s = new Slot { Value = p.DefaultValueCreator != null ? p.DefaultValueCreator(this) : p.DefaultValue };
+                s = new Slot { Value = p.GetDefaultValue(this) };
                 slots[p] = s;
             }
             return s;
@@ -135,7 +137,7 @@ namespace Xamarin.Forms
                 value = converted;
             }
             else if (value == null && property.ReturnType.IsValueType && Nullable.GetUnderlyingType(property.ReturnType) == null)
-                value = fromBinding ? property.DefaultValue : throw new ArgumentException($"null is not valid for {property}");
+                value = fromBinding ? property.GetDefaultValue(this) : throw new ArgumentException($"null is not valid for {property}");
             if (property.CoerceValue != null) value = property.CoerceValue(this, value);
             if (property.ValidateValue != null && !property.ValidateValue(this, value))
                 throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
@@ -165,7 +167,7 @@ namespace Xamarin.Forms
             if (!slots.TryGetValue(property, out var s)) return;
             s.Origin = Origin.Default;
             if (property == BindingContextProperty) { s.Inherited = true; SetAndNotify(property, s, (this as Element)?.Parent?.BindingContext, true); return; }
-            SetAndNotify(property, s, property.DefaultValueCreator != null ? property.DefaultValueCreator(this) : property.DefaultValue, true);
+            SetAndNotify(property, s, property.GetDefaultValue(this), true);
         }
 
         public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);

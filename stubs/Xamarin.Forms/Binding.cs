@@ -142,7 +142,7 @@ namespace Xamarin.Forms
             bool ok = Resolve(out _, out _, out var value);
             if (mode == BindingMode.OneWayToSource) { if (ok || Root != null) UpdateSource(); return; }
             applying = true;
-            try { target.SetValueFromBinding(property, ok ? ToTarget(value) : (Binding.FallbackValue ?? property.DefaultValue)); }
+            try { target.SetValueFromBinding(property, ok ? ToTarget(value) : (Binding.FallbackValue ?? property.GetDefaultValue(target))); }
             finally { applying = false; }
         }
 
@@ -152,7 +152,7 @@ namespace Xamarin.Forms
             if (value == null && Binding.TargetNullValue != null) value = Binding.TargetNullValue;
             if (Binding.StringFormat != null && value != null) value = string.Format(Binding.StringFormat, value);
             if (value != null && !property.ReturnType.IsInstanceOfType(value))
-                return TypeConversion.TryConvert(value, property.ReturnType, out var c) ? c : property.DefaultValue;
+                return TypeConversion.TryConvert(value, property.ReturnType, out var c) ? c : property.GetDefaultValue(target);
             return value;
         }
 

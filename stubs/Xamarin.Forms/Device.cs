@@ -151,60 +151,6 @@ namespace Xamarin.Forms
         public Type Implementor { get; }
     }
 
-    public interface IMessagingCenter
-    {
-        void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class;
-        void Send<TSender>(TSender sender, string message) where TSender : class;
-        void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class;
-        void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class;
-        void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class;
-        void Unsubscribe<TSender>(object subscriber, string message) where TSender : class;
-    }
-
-    public class MessagingCenter : IMessagingCenter
-    {
-        public static IMessagingCenter Instance { get; } = new MessagingCenter();
-        readonly List<(string message, Type sender, Type args, WeakReference subscriber, Action<object, object> call)> subs = new List<(string, Type, Type, WeakReference, Action<object, object>)>();
-
-        void SendCore(object sender, string message, Type senderType, Type argsType, object args)
-        {
-            List<Action<object, object>> calls;
-            lock (subs)
-            {
-                subs.RemoveAll(s => !s.subscriber.IsAlive);
-                calls = subs.Where(s => s.message == message && s.sender == senderType && s.args == argsType).Select(s => s.call).ToList();
-            }
-            foreach (var c in calls) c(sender, args);
-        }
-
-        void Add(object subscriber, string message, Type senderType, Type argsType, Action<object, object> call)
-        {
-            if (subscriber == null) throw new ArgumentNullException(nameof(subscriber));
-            lock (subs) subs.Add((message, senderType, argsType, new WeakReference(subscriber), call));
-        }
-
-        void Remove(object subscriber, string message, Type senderType, Type argsType)
-        {
-            lock (subs) subs.RemoveAll(s => s.message == message && s.sender == senderType && s.args == argsType && ReferenceEquals(s.subscriber.Target, subscriber));
-        }
-
-        void IMessagingCenter.Send<TSender, TArgs>(TSender sender, string message, TArgs args) => SendCore(sender, message, typeof(TSender), typeof(TArgs), args);
-        void IMessagingCenter.Send<TSender>(TSender sender, string message) => SendCore(sender, message, typeof(TSender), null, null);
-        void IMessagingCenter.Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source)
-            => Add(subscriber, message, typeof(TSender), typeof(TArgs), (s, a) => { if (source == null || ReferenceEquals(s, source)) callback((TSender)s, (TArgs)a); });
-        void IMessagingCenter.Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source)
-            => Add(subscriber, message, typeof(TSender), null, (s, a) => { if (source == null || ReferenceEquals(s, source)) callback((TSender)s); });
-        void IMessagingCenter.Unsubscribe<TSender, TArgs>(object subscriber, string message) => Remove(subscriber, message, typeof(TSender), typeof(TArgs));
-        void IMessagingCenter.Unsubscribe<TSender>(object subscriber, string message) => Remove(subscriber, message, typeof(TSender), null);
-
-        public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class => Instance.Send(sender, message, args);
-        public static void Send<TSender>(TSender sender, string message) where TSender : class => Instance.Send(sender, message);
-        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class => Instance.Subscribe(subscriber, message, callback, source);
-        public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class => Instance.Subscribe(subscriber, message, callback, source);
-        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class => Instance.Unsubscribe<TSender, TArgs>(subscriber, message);
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class => Instance.Unsubscribe<TSender>(subscriber, message);
-    }
-
     public class Command : ICommand
     {
         readonly Action<object> execute;

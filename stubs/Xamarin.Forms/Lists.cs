@@ -14,20 +14,12 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(Cell), true);
         public double Height { get; set; } = -1;
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
-        public IList<MenuItem> ContextActions { get; } = new List<MenuItem>();
         public event EventHandler Appearing;
         public event EventHandler Disappearing;
         public event EventHandler Tapped;
         public void SendAppearing() => Appearing?.Invoke(this, EventArgs.Empty);
         public void SendDisappearing() => Disappearing?.Invoke(this, EventArgs.Empty);
         protected internal virtual void OnTapped() => Tapped?.Invoke(this, EventArgs.Empty);
-    }
-
-    public class MenuItem : Element
-    {
-        public string Text { get; set; }
-        public ICommand Command { get; set; }
-        public object CommandParameter { get; set; }
     }
 
     [ContentProperty(nameof(View))]
@@ -328,14 +320,6 @@ namespace Xamarin.Forms
         public void SendSwipedTo(int position) { if (IsSwipeEnabled && IsEnabled) Position = position; }
     }
 
-    public class CollectionView : ItemsView
-    {
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(CollectionView), null, BindingMode.TwoWay);
-        public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(SelectionMode), typeof(CollectionView), SelectionMode.None);
-        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
-    }
-
     public class IndicatorView : View
     {
         public static readonly BindableProperty IndicatorsShapeProperty = BindableProperty.Create(nameof(IndicatorsShape), typeof(IndicatorShape), typeof(IndicatorView), IndicatorShape.Circle);
@@ -409,24 +393,11 @@ namespace Xamarin.Forms
     public class WebView : View
     {
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(WebViewSource), typeof(WebView), null);
-        public static readonly BindableProperty CanGoBackProperty = BindableProperty.Create(nameof(CanGoBack), typeof(bool), typeof(WebView), false);
-        public static readonly BindableProperty CanGoForwardProperty = BindableProperty.Create(nameof(CanGoForward), typeof(bool), typeof(WebView), false);
 
         public WebViewSource Source { get => (WebViewSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-        public bool CanGoBack { get => (bool)GetValue(CanGoBackProperty); set => SetValue(CanGoBackProperty, value); }
-        public bool CanGoForward { get => (bool)GetValue(CanGoForwardProperty); set => SetValue(CanGoForwardProperty, value); }
 
         public event EventHandler<WebNavigatingEventArgs> Navigating;
         public event EventHandler<WebNavigatedEventArgs> Navigated;
-        public event EventHandler GoBackRequested, GoForwardRequested, ReloadRequested;
-        public event EventHandler<string> EvalRequested;
-        public Func<string, Task<string>> EvaluateJavaScriptRequested;
-
-        public void GoBack() => GoBackRequested?.Invoke(this, EventArgs.Empty);
-        public void GoForward() => GoForwardRequested?.Invoke(this, EventArgs.Empty);
-        public void Reload() => ReloadRequested?.Invoke(this, EventArgs.Empty);
-        public void Eval(string script) => EvalRequested?.Invoke(this, script);
-        public Task<string> EvaluateJavaScriptAsync(string script) => EvaluateJavaScriptRequested?.Invoke(script) ?? Task.FromResult<string>(null);
 
         // Raised by the host's browser as it loads pages.
         public void SendNavigating(WebNavigatingEventArgs args) => Navigating?.Invoke(this, args);
@@ -460,32 +431,6 @@ namespace Xamarin.Forms
             var cmd = Command;
             if (cmd != null && cmd.CanExecute(CommandParameter)) cmd.Execute(CommandParameter);
             Tapped?.Invoke(sender, new TappedEventArgs(CommandParameter));
-        }
-    }
-
-    [Flags] public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
-
-    public class SwipedEventArgs : EventArgs
-    {
-        public SwipedEventArgs(object parameter, SwipeDirection direction) { Parameter = parameter; Direction = direction; }
-        public object Parameter { get; }
-        public SwipeDirection Direction { get; }
-    }
-
-    public sealed class SwipeGestureRecognizer : GestureRecognizer
-    {
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(SwipeGestureRecognizer), null);
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(SwipeGestureRecognizer), null);
-        public static readonly BindableProperty DirectionProperty = BindableProperty.Create(nameof(Direction), typeof(SwipeDirection), typeof(SwipeGestureRecognizer), default(SwipeDirection));
-        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public SwipeDirection Direction { get => (SwipeDirection)GetValue(DirectionProperty); set => SetValue(DirectionProperty, value); }
-        public event EventHandler<SwipedEventArgs> Swiped;
-        public void SendSwiped(View sender, SwipeDirection direction)
-        {
-            if ((Direction & direction) == 0) return;
-            if (Command?.CanExecute(CommandParameter) ?? false) Command.Execute(CommandParameter);
-            Swiped?.Invoke(sender, new SwipedEventArgs(CommandParameter, direction));
         }
     }
 }

@@ -174,7 +174,6 @@ namespace Xamarin.Forms
         public ImageSource BackgroundImageSource { get => (ImageSource)GetValue(BackgroundImageSourceProperty); set => SetValue(BackgroundImageSourceProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
-        public IList<ToolbarItem> ToolbarItems { get; } = new ObservableCollection<ToolbarItem>();
         public override INavigation Navigation => navigation;
         public bool HasAppeared { get; private set; }
 
@@ -210,15 +209,6 @@ namespace Xamarin.Forms
         }
 
         public bool SendBackButtonPressed() => OnBackButtonPressed();
-
-        // Alerts go to the host: it sets AlertRequested/ActionSheetRequested to answer them; unanswered alerts pick the cancel choice.
-        public static Func<Page, string, string, string, string, Task<bool>> AlertRequested;
-        public static Func<Page, string, string, string, string[], Task<string>> ActionSheetRequested;
-        public Task DisplayAlert(string title, string message, string cancel) => DisplayAlert(title, message, null, cancel);
-        public Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
-            => AlertRequested?.Invoke(this, title, message, accept, cancel) ?? Task.FromResult(false);
-        public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)
-            => ActionSheetRequested?.Invoke(this, title, cancel, destruction, buttons) ?? Task.FromResult(cancel);
     }
 
     [ContentProperty(nameof(Content))]
@@ -436,17 +426,5 @@ namespace Xamarin.Forms
             if (IsPresented && MasterBehavior != MasterBehavior.Split) { IsPresented = false; return true; }
             return (Detail?.SendBackButtonPressed() ?? false) || base.OnBackButtonPressed();
         }
-    }
-
-    public class ToolbarItem : Element
-    {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ToolbarItem), null);
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(System.Windows.Input.ICommand), typeof(ToolbarItem), null);
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(ToolbarItem), null);
-        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
-        public System.Windows.Input.ICommand Command { get => (System.Windows.Input.ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public event EventHandler Clicked;
-        public void SendClicked() { if (Command?.CanExecute(CommandParameter) ?? true) { Command?.Execute(CommandParameter); Clicked?.Invoke(this, EventArgs.Empty); } }
     }
 }

@@ -309,9 +309,8 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty FormatProperty = BindableProperty.Create(nameof(Format), typeof(string), typeof(DatePicker), "d");
         public static readonly BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(DatePicker), default(DateTime), BindingMode.TwoWay,
-            validateValue: (b, v) => { var d = (DatePicker)b; var t = (DateTime)v; return t.Date >= d.MinimumDate.Date && t.Date <= d.MaximumDate.Date; },
             propertyChanged: (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)),
-            coerceValue: (b, v) => ((DateTime)v).Date,
+            coerceValue: (b, v) => { var d = (DatePicker)b; var t = ((DateTime)v).Date; return t > d.MaximumDate ? d.MaximumDate : t < d.MinimumDate ? d.MinimumDate : t; },
             defaultValueCreator: b => DateTime.Today);
         public static readonly BindableProperty MinimumDateProperty = BindableProperty.Create(nameof(MinimumDate), typeof(DateTime), typeof(DatePicker), new DateTime(1900, 1, 1),
             validateValue: (b, v) => ((DateTime)v).Date <= ((DatePicker)b).MaximumDate.Date, coerceValue: (b, v) => ((DateTime)v).Date,

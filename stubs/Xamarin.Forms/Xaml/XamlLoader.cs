@@ -438,7 +438,11 @@ namespace Xamarin.Forms.Xaml
             ResourceDictionary loaded;
             if (id.Type != null) loaded = (ResourceDictionary)Activator.CreateInstance(id.Type);
             else Load(loaded = new ResourceDictionary(), Assembly, id);
-            rd.MergedDictionaries.Add(loaded);
+            // as in XF, the source's content is the dictionary's own (not one of its MergedDictionaries, which code may clear)
+            foreach (var kv in loaded) rd[kv.Key] = kv.Value;
+            foreach (var merged in loaded.MergedDictionaries.ToList()) rd.MergedDictionaries.Add(merged);
+            rd.Source = new Uri(source, UriKind.RelativeOrAbsolute);
+            if (id.Type != null) rd.MergedWith = id.Type;
         }
 
         internal XamlServiceProvider Provider(XElement e, Frame frame, NameScope scope, object target, object property, IXmlLineInfo li = null) =>
@@ -457,7 +461,6 @@ namespace Xamarin.Forms.Xaml
         public object TargetProperty { get; }
         public object RootObject => loader.Root;
         public IXmlLineInfo XmlLineInfo { get; }
-        internal XamlLoader Loader => loader;
         public object FindByName(string name) => scope.FindByName(name);
         public Type Resolve(string qualifiedTypeName, IServiceProvider serviceProvider = null) => loader.ResolveTypeName(qualifiedTypeName, element, XmlLineInfo);
         internal Type ResolveExtension(string qualifiedTypeName) => loader.ResolveTypeName(qualifiedTypeName, element, XmlLineInfo, true);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.OS;
+using Android.Views;
 using Android.Webkit;
 using Galbera.ServicingPortal.Mobile.Core.Views.Templates;
 using Galbera.ServicingPortal.Mobile.Android.CustomRenderers;
