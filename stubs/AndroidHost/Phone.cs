@@ -65,7 +65,7 @@ namespace AndroidHost
                 try { activity.PerformCreate(null); } catch (Exception e) { Note("CRASH " + Describe(e)); }
                 return 0;
             });
-            looper.Settle(SettleCap);
+            Settle();
         }
 
         public void Dispose()
@@ -74,6 +74,19 @@ namespace AndroidHost
             DeviceRecorder.Requested -= OnDeviceRequest;
             JniCallLog.CallRecorded -= OnJniCall;
             System.Diagnostics.Trace.Listeners.Remove(logcat);
+        }
+
+        // Idle: the UI thread is quiet and no activity indicator spins on the screen (one spinning for 10 s without work counts as stuck).
+        void Settle()
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            looper.Settle(SettleCap);
+            while (clock.Elapsed < SettleCap && looper.Quiet < TimeSpan.FromSeconds(10)
+                && looper.Invoke(() => Items().Any(i => i.Element is ActivityIndicator ai && ai.IsRunning)))
+            {
+                System.Threading.Thread.Sleep(100);
+                looper.Settle(SettleCap - clock.Elapsed);
+            }
         }
 
         void OnDeviceRequest(DeviceRequest request) => Note(request.ToString());
@@ -116,7 +129,7 @@ namespace AndroidHost
                 }
             }
             catch (Exception e) { result = "CRASH " + Describe(e); }
-            looper.Settle(SettleCap);
+            Settle();
             return (result == null ? "" : result + "\n") + Screen();
         }
 
@@ -144,7 +157,7 @@ namespace AndroidHost
                 if (top == null) return "(no page shown)\n";
                 var shown = Prism.Common.PageUtilities.GetDisplayedPage(top);
                 sb.AppendLine($"=== {shown.Title ?? ""} [{Path(top)}]");
-                foreach (var i in Items()) sb.Append(' ', 2 * i.Depth).AppendLine(i.Line);
+                foreach (var i in Items().Where(i => i.Line != null)) sb.Append(' ', 2 * i.Depth).AppendLine(i.Line);
                 return sb.ToString();
             });
             lock (news)

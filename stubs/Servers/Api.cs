@@ -78,7 +78,7 @@ public static class Api
     {
         ["policySummaryId"] = (long)p["policySummaryId"], ["startDate"] = Store.Date(Store.Start(p)), ["expireDate"] = Store.Date(Store.Expire(p)),
         ["policyNumber"] = (string)p["policyNumber"], ["policyType"] = (string)p["policyType"], ["policyStatus"] = (string)p["policyStatus"],
-        ["policyOwner"] = (string)p["policyOwner"], ["isPrimary"] = index == 0, ["isActive"] = p == active, ["vehicles"] = Vehicles(p),
+        ["policyOwner"] = (string)p["policyOwner"], ["isPrimary"] = index == 0, ["isActive"] = (string)p["policyStatus"] == "Active", ["vehicles"] = Vehicles(p),
         ["policySourceSystem"] = (string)p["policySourceSystem"]
     };
 
