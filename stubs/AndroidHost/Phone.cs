@@ -50,6 +50,9 @@ namespace AndroidHost
 
         public TimeSpan SettleCap { get; set; } = TimeSpan.FromSeconds(30);
 
+        // Runs work on the app's main thread (for tests that look inside the running app).
+        public T Invoke<T>(Func<T> work) => looper.Invoke(work);
+
         public void Start()
         {
             DeviceRecorder.Requested += OnDeviceRequest;
