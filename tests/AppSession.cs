@@ -27,6 +27,10 @@ namespace Galbera.ServicingPortal.Mobile.Tests
 
         void StartPhone()
         {
+            // A new app process: the app's statics start at their defaults, as on the phone.
+            Core.App.ActivePolicyNumber = "";
+            Core.App.CanToggleActivePolicy = false;
+            typeof(Core.App).GetProperty(nameof(Core.App.ChatSessionDeactiveWhenAppResumes)).SetValue(null, false);
             Phone = new Phone();
             Phone.Start();
             Screen = Phone.Screen();

@@ -19,10 +19,12 @@ namespace AndroidHost
         public Thread Thread { get; private set; }
         public Action<Exception> Crashed;
         public int Operations => Volatile.Read(ref operations);   // async void methods started on the UI thread and not yet finished
+        public int Requests => HttpRequests.InFlight;             // HTTP requests the app has sent and not yet had answered
         public TimeSpan Quiet => clock.Elapsed - TimeSpan.FromTicks(Interlocked.Read(ref lastWork));
 
         public void Start()
         {
+            _ = HttpRequests.InFlight; // listen before the app sends its first request
             var ready = new ManualResetEventSlim();
             Thread = new Thread(() =>
             {
@@ -79,9 +81,38 @@ namespace AndroidHost
             while (clock.Elapsed - start < cap)
             {
                 var quiet = Quiet;
-                if (quiet > TimeSpan.FromMilliseconds(300) && (Operations <= 0 || quiet > TimeSpan.FromSeconds(5))) return;
+                if (quiet > TimeSpan.FromMilliseconds(300) && Requests <= 0 && (Operations <= 0 || quiet > TimeSpan.FromSeconds(5))) return;
                 Thread.Sleep(30);
             }
+        }
+    }
+
+    // Counts the app's HTTP requests in flight through the runtime's HttpClient diagnostics (every HttpClient reports its requests there).
+    static class HttpRequests
+    {
+        static int inFlight;
+        public static int InFlight => Volatile.Read(ref inFlight);
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+            public Observer(Action<T> next) { this.next = next; }
+            public void OnNext(T value) => next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+
+        static HttpRequests()
+        {
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name != "HttpHandlerDiagnosticListener") return;
+                listener.Subscribe(new Observer<System.Collections.Generic.KeyValuePair<string, object>>(e =>
+                {
+                    if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
+                    else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref inFlight);
+                }));
+            }));
         }
     }
 }

@@ -247,7 +247,7 @@ namespace AndroidHost
                 case ActivityIndicator ai: line = ai.IsRunning ? "(busy)" : null; break;
                 case TextCell tc: text = tc.Text; line = "Cell: " + tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " / " + tc.Detail); break;
                 case WebView wv: line = "WebView: " + ((wv.Source as UrlWebViewSource)?.Url ?? e.GetType().GetProperty("Url")?.GetValue(e)); break;
-                case Image im when id != null || tappable: line = "Image: " + ((im.Source as FileImageSource)?.File ?? im.Source?.ToString()); break;
+                case Image im when id != null || tappable: text = (im.Source as FileImageSource)?.File; line = "Image: " + (text ?? im.Source?.ToString()); break;
                 case ListView lv:
                     line = $"List ({lv.RealizedCells.Count} items):";
                     children = new[] { lv.Header as Element }.Concat(lv.RealizedCells).Concat(new[] { lv.Footer as Element }).Where(c => c != null);
@@ -298,7 +298,7 @@ namespace AndroidHost
             bool Is(string s) => s != null && string.Equals(s.Trim(), target, StringComparison.OrdinalIgnoreCase);
             return items.FirstOrDefault(i => i.Id == target) ?? items.FirstOrDefault(i => Is(i.Id))
                 ?? items.FirstOrDefault(i => Is(i.Text))
-                ?? items.FirstOrDefault(i => i.Text != null && i.Text.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
+                ?? items.FirstOrDefault(i => i.Text != null && !(i.Element is Image) && i.Text.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         string Tap(string target)

@@ -27,6 +27,7 @@ namespace Plugin.Fingerprint.Abstractions
 
     public interface IFingerprint
     {
+        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
         Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig);
     }
 }
@@ -35,6 +36,8 @@ namespace Plugin.Fingerprint
 {
     public class NoSensorFingerprint : IFingerprint
     {
+        public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(false);
+
         public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig) =>
             Task.FromResult(new FingerprintAuthenticationResult
             {

@@ -19,18 +19,20 @@ namespace Prism.Services.Dialogs
 
     public class DialogService : IDialogService
     {
-        private static readonly List<View> _openDialogs = new List<View>();
+        private static DialogService _current;
+        private readonly List<View> _openDialogs = new List<View>();
         private readonly IContainerProvider _container;
 
         public DialogService(IContainerProvider container)
         {
             _container = container;
+            _current = this; // one per app: the newest app's dialogs are the ones shown
         }
 
         // The dialogs shown over the current page, the topmost last.
         public static IReadOnlyList<View> OpenDialogs
         {
-            get { lock (_openDialogs) return _openDialogs.ToArray(); }
+            get { var current = _current; if (current == null) return new View[0]; lock (current._openDialogs) return current._openDialogs.ToArray(); }
         }
 
         public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback = null)

@@ -111,12 +111,13 @@ public static class Api
 
     static JsonObject Coverages(JsonObject p)
     {
-        var list = new JsonArray(p["coverages"]!.AsArray().Select(c => c!.DeepClone()).ToArray());
+        // The app files coverages by cov_type_cd "P" (policy) / "V" (vehicle, vin_no = the vehicle's vinIdCard).
+        var list = new JsonArray(p["coverages"]!.AsArray().Select(c => { var o = c!.DeepClone().AsObject(); o["cov_type_cd"] = "P"; return (JsonNode)o; }).ToArray());
         foreach (var v in p["vehicles"]!.AsArray())
             foreach (var c in v!["coverages"]!.AsArray())
             {
                 var o = c!.DeepClone().AsObject();
-                o["vin_no"] = (string)v["vin"];
+                o["cov_type_cd"] = "V"; o["vin_no"] = ((string)v["vin"])[^6..];
                 list.Add(o);
             }
         return new JsonObject { ["coverages"] = list };
@@ -145,7 +146,7 @@ public static class Api
             ["policySourceSystem"] = (string)p["policySourceSystem"], ["policyStatus"] = (string)p["policyStatus"], ["policySubStatus"] = (string)p["policySubStatus"],
             ["policySummaryId"] = (long)p["policySummaryId"], ["startDate"] = Store.Date(Store.Start(p)), ["expireDate"] = Store.Date(Store.Expire(p)),
             ["cancelledDate"] = Store.Date(due.AddDays((int)b["daysAfter"])), ["policyNumber"] = (string)p["policyNumber"], ["policyType"] = (string)p["policyType"],
-            ["isCancelled"] = (string)p["policyStatus"] == "Cancelled", ["subscriptionKey"] = (string)user["id"], ["isAppSupported"] = true,
+            ["isCancelled"] = (string)p["policyStatus"] == "Cancelled", ["subscriptionKey"] = (string)user["id"], ["isAppSupported"] = !((bool)user["isCAUser"] && (string)p["policyStatus"] == "Cancelled"),
             ["billingDetail"] = new JsonObject
             {
                 ["policySummaryId"] = (long)p["policySummaryId"], ["categoryId"] = 5, ["nextLevelMappingId"] = Store.IdOf($"{p["policyNumber"]}/billing").ToString(),
@@ -153,7 +154,7 @@ public static class Api
                 ["minimumAmountToPay"] = Store.Money(Math.Min((double)b["minimumAmountToPay"], (double)b["dueAmount"])),
                 ["isAutoPayEnabled"] = (bool)b["isAutoPayEnabled"], ["autoPayDate"] = Store.Date(due.AddDays(-3)),
                 ["cancelledDate"] = Store.Date(due.AddDays((int)b["daysAfter"])), ["isReinstated"] = false,
-                ["daysBefore"] = (int)b["daysBefore"], ["daysAfter"] = (int)b["daysAfter"], ["serverDate"] = Store.Date(DateTimeOffset.Now),
+                ["daysBefore"] = (int)b["daysBefore"], ["daysAfter"] = Math.Min((int)b["daysAfter"], (int)b["daysAfter"] + (int)b["dueInDays"]), ["serverDate"] = Store.Date(DateTimeOffset.Now),
                 ["isNoCC"] = (bool)b["isNoCC"], ["isNoCardAccount"] = (bool)b["isNoCardAccount"],
                 ["paymentStatus"] = processing ? "2" : "1", ["paymentProcessingAmount"] = processing ? Store.Money((double)b["processingAmount"]) : "0.00",
                 ["lastUpdatedAt"] = Store.Date(b["lastUpdatedAt"] != null ? DateTimeOffset.Parse((string)b["lastUpdatedAt"]) : Store.Today.AddHours(6))

@@ -26,12 +26,29 @@ namespace Xamarin.Forms
         static Thread mainThread;
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         public static bool IsInvokeRequired => mainThread != null && Thread.CurrentThread != mainThread;
-        public static void SetMainThread(Thread thread) => mainThread = thread;
+        // Each app run gets its own scope, which flows into all the work it starts; work of an earlier run (a process that has ended) is dropped.
+        static readonly AsyncLocal<object> runScope = new AsyncLocal<object>();
+        static object currentRun;
+
+        public static void SetMainThread(Thread thread)
+        {
+            mainThread = thread;
+            currentRun = runScope.Value = new object();
+            while (queue.TryTake(out _)) { }
+        }
 
         // Runs the action inline on the UI thread; from other threads it is queued and run by the host's message loop (RunPending / RunLoop).
         public static void BeginInvokeOnMainThread(Action action)
         {
+            if (runScope.Value != null && runScope.Value != currentRun) return;
             if (!IsInvokeRequired) action();
+            else queue.Add(action);
+        }
+
+        // Queues the action for the UI thread's next turn (inline while there is no UI thread), as layout work is.
+        internal static void Post(Action action)
+        {
+            if (mainThread == null) action();
             else queue.Add(action);
         }
 

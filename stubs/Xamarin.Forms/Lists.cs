@@ -59,7 +59,7 @@ namespace Xamarin.Forms
             if (observed != null) observed.CollectionChanged -= OnCollectionChanged;
             observed = source as INotifyCollectionChanged;
             if (observed != null) observed.CollectionChanged += OnCollectionChanged;
-            Rebuild(source);
+            Device.Post(() => Rebuild(source)); // cells are made when the list is laid out, after the code that set its items
         }
 
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Device.BeginInvokeOnMainThread(() => Rebuild((IEnumerable)sender));

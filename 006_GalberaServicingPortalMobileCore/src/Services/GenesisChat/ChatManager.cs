@@ -87,7 +87,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.GenesisChat
         {
             try
             {
-                _chatSession = _sessionStore.ChatSession;
+                _chatSession = _sessionStore.ChatSession ?? _chatSession;
                 _userAlertedForSessionTimeout = false;
 
                 if (!string.IsNullOrEmpty(_chatSession?.ParticipationId))

@@ -1,13 +1,13 @@
 using Galbera.ServicingPortal.Mobile.Core.Services.PlatformServices;
+using Plugin.Fingerprint;
 
 namespace Galbera.ServicingPortal.Mobile.Android.Services
 {
     public class BiometricService : IBiometricService
     {
-        // The device has no fingerprint or face sensor.
         public bool IsBiometricAvailable()
         {
-            return false;
+            return CrossFingerprint.Current.IsAvailableAsync().Result;
         }
 
         public string GetBiometricType()

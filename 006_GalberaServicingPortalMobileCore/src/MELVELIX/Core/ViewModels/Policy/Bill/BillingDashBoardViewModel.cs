@@ -465,7 +465,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                 case PolicyBillingStatus.DaysPassesAfterDueDate: SetupUIWidgetForDaysPassedAfterDueDateState(billingModel.BillingDetail.DaysRemainingInPolicyCancallation, billingModel.BillingDetail.MaxGracePeriodInDays); break;
                 case PolicyBillingStatus.PolicyIsCancalledButReInstatable: SetupUIWidgetForPolicyCancalledButReinstatableState(); break;
                 case PolicyBillingStatus.PolicyIsCancalledAndNotReInstatable: SetupUIWidgetForPolicyCancaledAndNotReinstatable(); break;
-                case PolicyBillingStatus.PolicyIsCancalledAndNotReInstatableWithPendingDueAmount: SetupUIWidgetForPolicyCancaledAndNotReinstatable(); break;
+                case PolicyBillingStatus.PolicyIsCancalledAndNotReInstatableWithPendingDueAmount: SetupUIWidgetForPolicyCancaledAndNotReinstatableWithDueAmount(); break;
 
                 case PolicyBillingStatus.Unknown:
                     Dictionary<string, string> errorValue = new Dictionary<string, string>();
