@@ -7,7 +7,7 @@ using Galbera.ServicingPortal.Mobile.Core.Services.Analytics;
 
 namespace Galbera.ServicingPortal.Mobile.Android
 {
-    [Activity(Label = "Galbera", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true, ScreenOrientation = ScreenOrientation.Portrait,
+    [Activity(Label = "Galbera", Theme = "@style/MainTheme", MainLauncher = true, ScreenOrientation = ScreenOrientation.Portrait,
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize)]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
