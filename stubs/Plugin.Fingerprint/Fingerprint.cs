@@ -48,6 +48,6 @@ namespace Plugin.Fingerprint
 
     public static class CrossFingerprint
     {
-        public static IFingerprint Current { get; set; } = new NoSensorFingerprint();
+        public static IFingerprint Current { get; } = new NoSensorFingerprint();
     }
 }
