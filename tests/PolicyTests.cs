@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Galbera.ServicingPortal.Mobile.Core;
+using Galbera.ServicingPortal.Mobile.Core.Services.Authentication;
+using Prism.Ioc;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -159,9 +162,15 @@ namespace Galbera.ServicingPortal.Mobile.Tests
             var screen = app.Run("tap Policies", "tap GAP-200871", "tap ViewDocumentsButton");
             Assert.Contains("[CustomWebView]", AppSession.Title(screen));
             Assert.Contains("WebView: https://policy.galbera.example/manage?page=documents&policyNumber=GAP-200871", screen);
+            // The renderer heard the page's Url as it was shown: the device's WebView loads it with the signed-in access token.
+            var load = screen.Split('\n').Single(l => l.StartsWith(">> JNI android/webkit/WebView.loadUrl(Ljava/lang/String;Ljava/util/Map;)V"));
+            Assert.Contains("(\"https://policy.galbera.example/manage?page=documents&policyNumber=GAP-200871\", java/util/HashMap@", load);
+            Assert.EndsWith("({Authorization=" + App.AppContainer.Resolve<ISessionStore>().AccessToken + "}))", load);
 
             var before = Tracks(app);
-            Assert.Contains("PolicyDetailsView]", AppSession.Title(app.Run("tap BackArrow", "wait 3")));
+            screen = app.Run("tap BackArrow");
+            Assert.DoesNotContain("WebView.load", screen); // the page left: its renderer is gone before the page's bindings are cleared
+            Assert.Contains("PolicyDetailsView]", AppSession.Title(app.Run("wait 3")));
             AssertNewTracksPolledToDone(app, before);
         }
 

@@ -432,8 +432,10 @@ namespace Android.Widget
 
 namespace Android.Webkit
 {
+    using System.Linq;
     using Android.Content;
     using Android.Graphics;
+    using Java.Interop;
 
     public interface IWebResourceRequest : IJavaObject
     {
@@ -479,9 +481,32 @@ namespace Android.Webkit
         public string Data { get; private set; }
         public IDictionary<string, string> Headers { get; private set; }
         public void SetWebViewClient(WebViewClient client) => this.client = client;
-        public void LoadData(string data, string mimeType, string encoding) { Data = data; Load("data:" + mimeType); }
+        public void LoadData(string data, string mimeType, string encoding)
+        {
+            Call("loadData", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)V", JavaString(data), JavaString(mimeType), JavaString(encoding));
+            Data = data;
+            Load("data:" + mimeType);
+        }
+
         public void LoadUrl(string url) => LoadUrl(url, null);
-        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) { Headers = additionalHttpHeaders; Load(url); }
+
+        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders)
+        {
+            var headers = additionalHttpHeaders == null ? IntPtr.Zero
+                : JniHandles.New("java/util/HashMap", "{" + string.Join(", ", additionalHttpHeaders.Select(h => h.Key + "=" + h.Value)) + "}");
+            Call("loadUrl", "(Ljava/lang/String;Ljava/util/Map;)V", JavaString(url), headers);
+            Headers = additionalHttpHeaders;
+            Load(url);
+        }
+
+        // The load is a Java call on the device's WebView: recorded in JniCallLog as the bindings' calls are, its arguments then released.
+        void Call(string method, string signature, params IntPtr[] arguments)
+        {
+            JniCallLog.Record("instance", "android/webkit/WebView", method, signature, Handle, JniHandles.Arguments(signature, i => (long)arguments[i]));
+            foreach (var a in arguments) JniHandles.Delete(a);
+        }
+
+        static IntPtr JavaString(string s) => s == null ? IntPtr.Zero : JniHandles.New("java/lang/String", s);
 
         void Load(string url)
         {

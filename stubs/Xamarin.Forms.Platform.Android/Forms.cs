@@ -129,6 +129,7 @@ namespace Xamarin.Forms.Platform.Android
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
             application.PropertyChanged += OnApplicationPropertyChanged;
+            application.PageAppearing += (sender, page) => UpdateRenderers();
             UpdateRenderers();
             application.SendStart();
         }
@@ -138,7 +139,8 @@ namespace Xamarin.Forms.Platform.Android
             if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage)) UpdateRenderers();
         }
 
-        // The view tree's traversal (Android runs it on the UI thread after the tree changed): renderers follow the shown pages.
+        // The view tree's traversal: run as a page is shown (set as MainPage or Detail, pushed, pushed modally, selected as a tab), before
+        // the navigation's callbacks, and by the phone as it draws the screen: renderers follow the shown pages.
         public void UpdateRenderers() => Platform.UpdateRenderers(_application, this);
     }
 }

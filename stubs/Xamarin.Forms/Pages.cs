@@ -41,6 +41,7 @@ namespace Xamarin.Forms
         public IReadOnlyList<Page> ModalStack => modalStack;
         public event EventHandler<ModalPushedEventArgs> ModalPushed;
         public event EventHandler<ModalPoppedEventArgs> ModalPopped;
+        public event EventHandler<Page> PageAppearing;   // raised as a page of the app's shown tree starts appearing, before its OnAppearing
 
         public Page MainPage
         {
@@ -116,6 +117,8 @@ namespace Xamarin.Forms
 
         // Android back key: the top page handles it first; returns false when the app should close.
         public bool SendBackButtonPressed() => TopPage?.SendBackButtonPressed() ?? false;
+
+        internal void OnPageAppearing(Page page) => PageAppearing?.Invoke(this, page);
     }
 
     public class ModalPushedEventArgs : EventArgs { public ModalPushedEventArgs(Page modal) { Modal = modal; } public Page Modal { get; } }
@@ -194,6 +197,7 @@ namespace Xamarin.Forms
         {
             if (HasAppeared) return;
             HasAppeared = true;
+            for (Element e = this; e != null; e = e.RealParent) if (e is Application app) app.OnPageAppearing(this);
             OnAppearing();
             Appearing?.Invoke(this, EventArgs.Empty);
             foreach (var child in VisibleChildren.ToList()) child.SendAppearing();
