@@ -2,7 +2,6 @@
 // the renderer tree of the shown page, and the Color/Context extensions. Renderers work on the Mono.Android stand-in; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using Android.Content;
@@ -128,15 +127,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.Current = application;
-            application.PropertyChanged += OnApplicationPropertyChanged;
             application.PageAppearing += (sender, page) => UpdateRenderers();
             UpdateRenderers();
             application.SendStart();
-        }
-
-        void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage)) UpdateRenderers();
         }
 
         // The view tree's traversal: run as a page is shown (set as MainPage or Detail, pushed, pushed modally, selected as a tab), before
