@@ -25,7 +25,6 @@ namespace Android.Content
     {
         protected Context() { }
         protected Context(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public const string AccessibilityService = "accessibility";
         public const string InputMethodService = "input_method";
         public virtual AssetManager Assets { get; } = new AssetManager();
         public virtual Resources Resources { get; } = new Resources();
@@ -101,7 +100,6 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
@@ -142,8 +140,6 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public float Density { get; set; } = 1f;
-        public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 1920;
     }
 }
 
@@ -157,7 +153,6 @@ namespace Android.Graphics
         public byte R { get; }
         public byte G { get; }
         public byte B { get; }
-        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
         public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
         public static implicit operator int(Color color) => color.ToArgb();
         public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
@@ -307,7 +302,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
             public int Height { get; set; }

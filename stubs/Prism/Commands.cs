@@ -8,8 +8,6 @@ namespace Prism.Commands
     {
         public event EventHandler CanExecuteChanged;
 
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
 
         void ICommand.Execute(object parameter) => Execute(parameter);

@@ -11,10 +11,6 @@ namespace Prism.Services.Dialogs
     {
         public static readonly BindableProperty CloseOnBackgroundTappedProperty =
             BindableProperty.CreateAttached("CloseOnBackgroundTapped", typeof(bool?), typeof(DialogLayout), null);
-
-        public static bool? GetCloseOnBackgroundTapped(BindableObject bindable) => (bool?)bindable.GetValue(CloseOnBackgroundTappedProperty);
-
-        public static void SetCloseOnBackgroundTapped(BindableObject bindable, bool? value) => bindable.SetValue(CloseOnBackgroundTappedProperty, value);
     }
 
     public class DialogService : IDialogService

@@ -1,19 +1,14 @@
 // Stand-in for Xamarin.Forms (not served here): ImageSource family, Brush family, GradientStop.
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
     public abstract class ImageSource : Element
     {
-        public bool IsEmpty => this is FileImageSource f ? string.IsNullOrEmpty(f.File) : this is UriImageSource u ? u.Uri == null : this is StreamImageSource s && s.Stream == null;
+        public bool IsEmpty => this is FileImageSource f ? string.IsNullOrEmpty(f.File) : this is UriImageSource u && u.Uri == null;
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromUri(Uri uri) => uri.IsAbsoluteUri ? new UriImageSource { Uri = uri } : throw new ArgumentException("uri is relative");
-        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = _ => Task.FromResult(stream()) };
-        public static ImageSource FromResource(string resource, Type resolvingType) => new StreamImageSource { Stream = _ => Task.FromResult(resolvingType.Assembly.GetManifestResourceStream(resource)) };
         public static implicit operator ImageSource(string source)
             => source == null ? null : Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme != "file" ? FromUri(uri) : FromFile(source);
         public static implicit operator ImageSource(Uri uri) => uri == null ? null : FromUri(uri);
@@ -32,14 +27,7 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty UriProperty = BindableProperty.Create(nameof(Uri), typeof(Uri), typeof(UriImageSource), null);
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public bool CachingEnabled { get; set; } = true;
         public override string ToString() => "Uri: " + Uri;
-    }
-
-    public class StreamImageSource : ImageSource
-    {
-        public static readonly BindableProperty StreamProperty = BindableProperty.Create(nameof(Stream), typeof(Func<CancellationToken, Task<Stream>>), typeof(StreamImageSource), null);
-        public virtual Func<CancellationToken, Task<Stream>> Stream { get => (Func<CancellationToken, Task<Stream>>)GetValue(StreamProperty); set => SetValue(StreamProperty, value); }
     }
 
     public abstract class Brush : Element

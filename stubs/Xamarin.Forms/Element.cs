@@ -33,7 +33,6 @@ namespace Xamarin.Forms
         public Guid Id { get; } = Guid.NewGuid();
         public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
         public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
-        public string StyleId { get; set; }
         public IList<Effect> Effects { get; }
         public IReadOnlyList<Element> LogicalChildren => logicalChildren;
         public Element RealParent => parent;
@@ -138,7 +137,6 @@ namespace Xamarin.Forms
         Style implicitStyle;
 
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
-        public IList<string> StyleClass { get; set; }
 
         public virtual INavigation Navigation
         {
@@ -263,7 +261,6 @@ namespace Xamarin.Forms
 
         public event EventHandler<FocusEventArgs> Focused;
         public event EventHandler<FocusEventArgs> Unfocused;
-        public event EventHandler SizeChanged;
 
         public bool Focus()
         {

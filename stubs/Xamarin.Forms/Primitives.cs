@@ -25,9 +25,6 @@ namespace Xamarin.Forms
         public static Color FromRgb(double r, double g, double b) => new Color(r, g, b, 1);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
-        public static Color FromUint(uint argb) => FromRgba((int)((argb >> 16) & 0xff), (int)((argb >> 8) & 0xff), (int)(argb & 0xff), (int)(argb >> 24));
-        public Color WithAlpha(double alpha) => new Color(R, G, B, alpha);
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
 
         // #RGB, #ARGB, #RRGGBB, #AARRGGBB (the leading # is optional).
         public static Color FromHex(string hex)
@@ -58,14 +55,8 @@ namespace Xamarin.Forms
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Black = FromRgb(0, 0, 0);
         public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
         public static readonly Color Blue = FromRgb(0, 0, 255);
-        public static readonly Color Yellow = FromRgb(255, 255, 0);
-        public static readonly Color Orange = FromRgb(255, 165, 0);
-        public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color LightGray = FromRgb(211, 211, 211);
-        public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color Accent = FromRgb(51, 153, 255);
     }
 
     public struct Thickness
@@ -77,8 +68,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public bool IsDefault => Left == 0 && Top == 0 && Right == 0 && Bottom == 0;
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
         public override string ToString() => $"{Left},{Top},{Right},{Bottom}";
@@ -108,8 +97,6 @@ namespace Xamarin.Forms
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
         public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
         public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
         public static GridLength Star => new GridLength(1, GridUnitType.Star);
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
@@ -188,10 +175,8 @@ namespace Xamarin.Forms
         public NamedSize NamedSize { get; private set; }
         public FontAttributes FontAttributes { get; private set; }
         public static Font Default => default(Font);
-        public static Font OfSize(string name, double size) => new Font { FontFamily = name, FontSize = size };
         public static Font SystemFontOfSize(double size) => new Font { FontSize = size };
         public static Font SystemFontOfSize(NamedSize size) => new Font { NamedSize = size, FontSize = Device.GetNamedSize(size, typeof(Label)) };
-        public Font WithAttributes(FontAttributes fontAttributes) { var f = this; f.FontAttributes = fontAttributes; return f; }
     }
 
     [Flags] public enum KeyboardFlags { None = 0, CapitalizeSentence = 1, Spellcheck = 2, Suggestions = 4, CapitalizeWord = 8, CapitalizeCharacter = 16, CapitalizeNone = 32, All = -1 }

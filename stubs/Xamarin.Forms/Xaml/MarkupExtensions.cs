@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Forms (not served here): markup extensions ({Binding}, {StaticResource}, {x:Static}, ...) and OnPlatform<T>/On.
+// Stand-in for Xamarin.Forms (not served here): markup extensions ({Binding}, {StaticResource}, {x:Static}, ...).
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 
@@ -106,69 +105,18 @@ namespace Xamarin.Forms.Xaml
         public object ProvideValue(IServiceProvider serviceProvider) => null;
     }
 
-    // Returned by {OnPlatform}/{OnIdiom} when nothing matches: the property keeps its default.
+    // Returned by {OnPlatform} when nothing matches: the property keeps its default.
     internal sealed class NoValue { public static readonly NoValue Instance = new NoValue(); }
 
     public sealed class OnPlatformExtension : IMarkupExtension
     {
-        public object Default { get; set; }
         public object Android { get; set; }
         public object iOS { get; set; }
-        public object GTK { get; set; }
-        public object macOS { get; set; }
-        public object Tizen { get; set; }
-        public object UWP { get; set; }
-        public object WPF { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         public object ProvideValue(IServiceProvider serviceProvider)
         {
-            var value = Device.RuntimePlatform == Device.Android ? Android ?? Default : Device.RuntimePlatform == Device.iOS ? iOS ?? Default : Default;
+            var value = Device.RuntimePlatform == Device.Android ? Android : Device.RuntimePlatform == Device.iOS ? iOS : null;
             if (value == null) return NoValue.Instance;
-            return Converter != null ? Converter.Convert(value, typeof(object), ConverterParameter, System.Globalization.CultureInfo.CurrentUICulture) : value;
+            return value;
         }
-    }
-
-    public sealed class OnIdiomExtension : IMarkupExtension
-    {
-        public object Default { get; set; }
-        public object Phone { get; set; }
-        public object Tablet { get; set; }
-        public object Desktop { get; set; }
-        public object TV { get; set; }
-        public object Watch { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-        public object ProvideValue(IServiceProvider serviceProvider)
-        {
-            var value = Phone ?? Default; // the host is a phone
-            if (value == null) return NoValue.Instance;
-            return Converter != null ? Converter.Convert(value, typeof(object), ConverterParameter, System.Globalization.CultureInfo.CurrentUICulture) : value;
-        }
-    }
-}
-
-namespace Xamarin.Forms
-{
-    [ContentProperty(nameof(Platforms))]
-    public class OnPlatform<T> : Xaml.IOnPlatformValue
-    {
-        public T Default { get; set; }
-        public IList<On> Platforms { get; } = new List<On>();
-        public static implicit operator T(OnPlatform<T> onPlatform)
-        {
-            foreach (var on in onPlatform.Platforms)
-                if (on.Platform != null && on.Platform.Contains(Device.RuntimePlatform))
-                    return (T)Xaml.XamlConverter.Convert(on.Value, typeof(T), null, null);
-            return onPlatform.Default;
-        }
-        object Xaml.IOnPlatformValue.Value => (T)this;
-    }
-
-    [ContentProperty(nameof(Value))]
-    public sealed class On
-    {
-        public IList<string> Platform { get; set; }
-        public object Value { get; set; }
     }
 }

@@ -193,7 +193,6 @@ namespace Xamarin.Forms.Xaml
             if (obj is string || obj.GetType().IsPrimitive || (!e.HasElements && !e.Attributes().Any(a => !a.IsNamespaceDeclaration && a.Name.NamespaceName != XNs) && obj.GetType().IsValueType))
                 return obj;
             Fill(obj, e, new Frame(obj, up), scope);
-            if (obj is IOnPlatformValue op) return op.Value;
             if (obj is IMarkupExtension me) return me.ProvideValue(Provider(e, up, scope, null, null));
             return obj;
         }
@@ -448,8 +447,6 @@ namespace Xamarin.Forms.Xaml
         internal XamlServiceProvider Provider(XElement e, Frame frame, NameScope scope, object target, object property, IXmlLineInfo li = null) =>
             new XamlServiceProvider(this, e, frame, scope, target, property, li ?? e);
     }
-
-    interface IOnPlatformValue { object Value { get; } }
 
     sealed class XamlServiceProvider : IServiceProvider, IProvideValueTarget, IXamlTypeResolver, IRootObjectProvider, IXmlLineInfoProvider, IReferenceProvider
     {
