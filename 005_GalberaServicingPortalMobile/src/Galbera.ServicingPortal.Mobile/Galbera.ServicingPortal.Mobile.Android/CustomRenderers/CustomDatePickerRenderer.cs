@@ -16,6 +16,8 @@ namespace Galbera.ServicingPortal.Mobile.Android.CustomRenderers
 {
     public class CustomDatePickerRenderer : DatePickerRenderer
     {
+        private bool _dateSelected;
+
         public CustomDatePickerRenderer(Context context) : base(context)
         {
 
@@ -47,6 +49,7 @@ namespace Galbera.ServicingPortal.Mobile.Android.CustomRenderers
         }
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
             Console.WriteLine("Property : $" + e.PropertyName);
             if (Element != null && Control != null)
             {
@@ -56,8 +59,10 @@ namespace Galbera.ServicingPortal.Mobile.Android.CustomRenderers
                     string formattedDate = Element.Date.ToString(format, CultureInfo.InvariantCulture)?.Replace("-", "/");
                     Control.Text = formattedDate;
                     Control.SetTextColor(Color.FromHex("#16161D").ToAndroid());
+                    if (e.PropertyName.Equals("Date"))
+                        _dateSelected = true;
                 }
-                else if (e.PropertyName.Equals("Height"))
+                else if (e.PropertyName.Equals("Height") && !_dateSelected)
                 {
                     var element = Element as CustomDatePicker;
                     Control.Text = element?.Placeholder;
