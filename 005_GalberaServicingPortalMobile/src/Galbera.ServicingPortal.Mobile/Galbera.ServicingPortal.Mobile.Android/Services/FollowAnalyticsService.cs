@@ -6,7 +6,7 @@ namespace Galbera.ServicingPortal.Mobile.Android.Services
 {
     public class FollowAnalyticsService : IFollowAnalyticsService
     {
-        private static readonly JniPeerMembers _members = new XAPeerMembers("com/followanalytics/FollowAnalytics", typeof(FollowAnalyticsService));
+        private static readonly JniPeerMembers _members = new XAPeerMembers("com/followanalytics/FollowAnalytics", typeof(global::Java.Lang.Object));
 
         public unsafe void SetUserId(string userID)
         {
