@@ -120,7 +120,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.Configurations
                     policy = _azureB2CConfig.GetString($"userFlow.forgot_password");
                     break;
                 case Flow.ForgotUserName:
-                    policy = _azureB2CConfig.GetString($"userFlow.change_username");
+                    policy = _azureB2CConfig.GetString($"userFlow.forgot_username");
                     break;
                 case Flow.ChangeUserName:
                     policy = _azureB2CConfig.GetString($"userFlow.change_username");
