@@ -16,6 +16,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.Security
     {
         private readonly string _key;
         private string _seed;
+        private readonly Task _seedTask;
         private readonly ISecureCache _secureCache;
 
 
@@ -25,7 +26,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.Security
 
             _key = AppConfigurations.Instance().GetValue("seedKey");
 
-            Task.Run(() => SetOrGetEncryptionKey());
+            _seedTask = Task.Run(() => SetOrGetEncryptionKey());
         }
 
         private async Task SetOrGetEncryptionKey()
@@ -66,6 +67,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.Security
                 return string.Empty;
             }
 
+            _seedTask.GetAwaiter().GetResult();
             byte[] key = GetMD5Hash(_seed);
 
             var encrypteddata = WinRTCrypto.CryptographicBuffer.DecodeFromBase64String(text);
@@ -82,6 +84,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.Security
                 return string.Empty;
             }
 
+            _seedTask.GetAwaiter().GetResult();
             byte[] key = GetMD5Hash(_seed);
 
             var inputbuffer = WinRTCrypto.CryptographicBuffer.ConvertStringToBinary(text, System.Text.Encoding.UTF8);
