@@ -73,7 +73,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
         [JsonProperty(PropertyName = "lastUpdatedAt")]
         public DateTimeOffset? LastUpdatedAt { get; set; }
         
-        public string ViewStoreRefreshDate =>  
+        public string ViewStoreRefreshDate => !LastUpdatedAt.HasValue ? string.Empty :
             "Last updated  " 
             + LastUpdatedAt.Value.Date.ToString("MM/dd/yy") 
             + " at  " 
