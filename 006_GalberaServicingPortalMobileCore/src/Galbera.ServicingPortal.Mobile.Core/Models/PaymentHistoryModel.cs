@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Galbera.ServicingPortal.Mobile.Core.Models
@@ -18,7 +19,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
 
         public string TotalAmountPaidAutomationName => $"{Amount} dollars";
         
-        public string Amount => Convert.ToDouble(TotalAmountPaid).ToString("0.00")??"";
+        public string Amount => Convert.ToDouble(TotalAmountPaid, CultureInfo.InvariantCulture).ToString("0.00")??"";
 
         public string PaymentDueDate => PaymentDue.ToString("MM/dd/yyyy");
     }
