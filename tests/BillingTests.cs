@@ -163,7 +163,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
             Assert.Contains("Label: Financial institution: JPMorgan Chase Bank", app.Run("type Routing 021000021"));
             screen = app.Run("type AccountNumber 12", "tap SaveAccount");
             Assert.Contains("We could not verify this bank account.", screen);
-            screen = app.Run("tap Ok", "type AccountNumber 000987654321", "tap SaveCardCheckbox", "tap SaveAccount");
+            screen = app.Run("tap Ok", "type NameOnAccount Cher", "type AccountNumber 000987654321", "tap SaveCardCheckbox", "tap SaveAccount");
             Assert.Contains("Label: Account ending in 4321", screen);
             Assert.Equal("JPMorgan Chase Bank", (string)Methods(app, "GPC-100234").Single(m => (string)m["number"] == "4321")["bank"]);
             app.Run("tap ConfirmPayment");

@@ -151,7 +151,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment
         {
             var names = name.Split(' ');
             var firstName = names[0];
-            var lastName = names[1];
+            var lastName = names.Length > 1 ? names[1] : string.Empty;
             var url = UriHelper.CombineUri(BaseUrl, "/v/1/checkach");
             var validationModel = new AchValidationRequestModel()
             {
