@@ -132,6 +132,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment
             }
             catch (Exception ex)
             {
+                _apiCallInProgress = false;
                 _logger.LogException(ex);
             }
         }
@@ -166,6 +167,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment
                 {
                     _logger.Log("There is some problem in initiating the payment...");
                     PaymentProcessCompletedWithError?.Invoke("There is some problem in initiating the payment...");
+                    return;
                 }
 
                 Setup();
