@@ -48,7 +48,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.UserMigration
         public async Task<bool> PostUserMigrationPasswordReset(string email, bool forceRefresh = true, CancellationToken token = default)
         {
 
-            var param = $"user/migration/passwordresetstatus?emailAddress={email}";
+            var param = $"user/migration/passwordresetstatus?emailAddress={Uri.EscapeDataString(email)}";
             var url = UriHelper.CombineUri(BaseUrl, param);
 
             _logger.Log("Fetching data form url: " + url);
