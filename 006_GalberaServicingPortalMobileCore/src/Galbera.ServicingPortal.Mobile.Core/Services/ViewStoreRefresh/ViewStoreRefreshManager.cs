@@ -71,6 +71,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.ViewStoreRefresh
 
                     ViewStoreRefreshCompletedWithError?.Invoke("There is some problem in refreshing viewstore...");
                     _viewStoreRefreshInProgress = false;
+                    return;
                 }
 
                 Setup();
