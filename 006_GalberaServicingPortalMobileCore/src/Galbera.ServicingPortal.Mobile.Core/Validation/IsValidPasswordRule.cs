@@ -9,6 +9,6 @@ namespace Galbera.ServicingPortal.Mobile.Core.Validation
             return RegexPassword.IsMatch($"{value}");
         }
 
-        public System.Text.RegularExpressions.Regex RegexPassword { get; set; } = new System.Text.RegularExpressions.Regex(@"(?=.*[A-Z])(?=.*\d)(?=.*[¡!@#$%*¿?\-_.\(\)])[A-Za-z\d¡!@#$%*¿?\-\(\)&]{8,20}");
+        public System.Text.RegularExpressions.Regex RegexPassword { get; set; } = new System.Text.RegularExpressions.Regex(@"^(?=.*[A-Z])(?=.*\d)(?=.*[¡!@#$%*¿?\-_.\(\)])[A-Za-z\d¡!@#$%*¿?\-\(\)&]{8,20}$");
     }
 }
