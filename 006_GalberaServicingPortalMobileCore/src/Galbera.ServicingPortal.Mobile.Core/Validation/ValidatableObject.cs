@@ -22,6 +22,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Validation
                 _value = value;
                 if (CleanOnChange)
                     IsValid = true;
+                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsValid));
             }
         }
         public virtual bool Validate()
@@ -32,6 +34,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Validation
             Errors = errors.ToList();
 
             IsValid = !Errors.Any();
+            OnPropertyChanged(nameof(Errors));
+            OnPropertyChanged(nameof(IsValid));
             return this.IsValid;
         }
 
@@ -41,5 +45,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Validation
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        private void OnPropertyChanged([CallerMemberName] string propertyName = null)
+            => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }
