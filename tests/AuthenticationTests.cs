@@ -15,7 +15,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
         const string Carol = "carol@galbera.example";
 
         static string[] LinkByPolicyNumber(string dob) =>
-            new[] { "type Policy Number GAP-400562", $"type DOB {dob}", "type ZIP Code eg. 12345 78701", "tap AddPolicy" };
+            ["type Policy Number GAP-400562", ..dob.Split('|').Select(d => $"type DOB {d}"), "type ZIP Code eg. 12345 78701", "tap AddPolicy"];
 
         static string[] Linked(AppSession app) =>
             app.Servers.Store.UserByEmail(Carol)["linkedPolicies"]!.AsArray().Select(n => (string)n).ToArray();
@@ -67,6 +67,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
         [Theory]
         [InlineData("07/21/1990", "We could not find a policy matching the details provided.")]
         [InlineData("13/21/1992", "Please provide valid date of birth.")]
+        [InlineData("07/21/1992|13/21/1992", "Please provide valid date of birth.")]
         public void WrongLinkDetailsShowTheErrorAndLinkNothing(string dob, string error)
         {
             using var app = new AppSession();
@@ -74,6 +75,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
             var screen = app.Run(LinkByPolicyNumber(dob));
             Assert.Contains("AddExistingAutoPolicyView]", AppSession.Title(screen));
             Assert.Contains("[DialogMessage] Label: " + error, screen);
+            app.Run("tap Ok", "type ZIP Code eg. 12345 78701", "tap AddPolicy");
             Assert.Empty(Linked(app));
         }
 

@@ -355,6 +355,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                 if (dateParts == null || dateParts.Length != 3)
                 {
                     isError = true;
+                    DOB = null;
                 }
                 else
                 {
@@ -380,6 +381,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
                     if (isError)
                     {
+                        DOB = null;
                         DateOfBirth = string.Empty;
                         ShowErrorAlert("Please provide valid date of birth.");
                         return;
@@ -391,6 +393,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
                     if (isParsed == defaultValue)
                     {
+                        DOB = null;
                         DateOfBirth = string.Empty;
                         ShowErrorAlert("Please provide valid date of birth.");
                     }
@@ -402,6 +405,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
             }
             catch(Exception ex)
             {
+                DOB = null;
                 DateOfBirth = string.Empty;
                 ShowErrorAlert("Please provide valid date of birth.");
                 Analytics.ReportException(ex, true);
