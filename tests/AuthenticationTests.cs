@@ -165,7 +165,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
         [InlineData("SignInApple", "Only loopback redirect uri is supported")]
         [InlineData("SignInGoogle", "Only loopback redirect uri is supported")]
         [InlineData("SignInFacebook", "Only loopback redirect uri is supported")]
-        [InlineData("SignInEmail|CreateAccountButton", "User Cancelled The Sign-up Process!")]
+        [InlineData("SignInEmail|CreateAccountButton", "To enable the embedded webview")]
         public void InteractiveSignInsEndAtTheMissingBrowserWithTheAppsError(string taps, string error)
         {
             using var app = new AppSession();

@@ -347,9 +347,13 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.Authentication
             }
             catch (Exception ex)
             {
-                if (!ex.Message.Contains("AADB2C90091"))
+                if (ex.Message.Contains("AADB2C90091"))
                 {
                     ShowErrorAlert("User Cancelled The Sign-up Process!");
+                }
+                else
+                {
+                    ShowErrorAlert(ex.Message);
                 }
 
                 Analytics.ReportException(ex, true);
