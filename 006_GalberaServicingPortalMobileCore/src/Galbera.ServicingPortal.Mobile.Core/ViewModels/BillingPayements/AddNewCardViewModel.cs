@@ -452,11 +452,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 }
                 else
                 {
-                    var navigationParams = new NavigationParameters
-                    {
-                        { "NewCardAdded", true }
-                    };
-                    await NavigationService.GoBackAsync(navigationParams);
+                    ShowErrorBanner("Unable to add card. Please check your card details and try again.", false);
                 }
             }
             catch (Exception ex)
