@@ -413,6 +413,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
         {
             if (IsOffline)
             {
+                IsBusy = false;
                 return;
             }
 
