@@ -129,6 +129,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    IsBusy = false;
                     Analytics.ReportException(ex);
                 }
 
