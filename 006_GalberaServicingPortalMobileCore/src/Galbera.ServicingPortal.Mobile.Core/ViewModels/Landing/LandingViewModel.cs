@@ -169,6 +169,10 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
                 Analytics.ReportException(ex, true);
             }
+            catch (Exception ex)
+            {
+                Analytics.ReportException(ex, true);
+            }
             finally
             {
                 (Application.Current as App).AdB2CFlowStarted = false;
@@ -211,6 +215,10 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                     ShowErrorAlert(ex.Message);
                 }
 
+                Analytics.ReportException(ex, true);
+            }
+            catch (Exception ex)
+            {
                 Analytics.ReportException(ex, true);
             }
             finally
