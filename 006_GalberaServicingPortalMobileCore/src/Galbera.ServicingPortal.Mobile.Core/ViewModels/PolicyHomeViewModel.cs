@@ -193,7 +193,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
             {
                 IsBusy = true;
 
-                PolicyListSource = new ObservableCollection<PolicyHomeItemViewModel>();
+                var policyList = new ObservableCollection<PolicyHomeItemViewModel>();
+                PolicyListSource = policyList;
 
                 PolicyHeading = PolicyListSource.Count == 1 ? AppResources.Your_Policy : AppResources.Your_Policies;
                 PolicyHeadingAutomationProperty = PolicyListSource.Count == 1 ? AppResources.Your_Policy + " Heading" : AppResources.Your_Policies + " Heading";
@@ -203,7 +204,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                 foreach (var policy in _policySummary)
                 {
 
-                    PolicyListSource.Add(new PolicyHomeItemViewModel(policy, DeletePolicy));
+                    policyList.Add(new PolicyHomeItemViewModel(policy, DeletePolicy));
                 }
                 _policyDataLoaded = true;
             }
@@ -254,7 +255,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
             var policyCountToCheck = _sessionStore.UserProfile?.IsCaUser != true
                 ? PolicyListSource?.Count
-                : PolicyListSource?.Select(x => x.IsActive).Count();
+                : PolicyListSource?.Count(x => x.IsActive);
 
             DialogService.ShowDialog("DialogView", new DialogParameters
             {
@@ -279,7 +280,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
             var policyCountToCheck = _sessionStore.UserProfile?.IsCaUser != true
                 ? PolicyListSource?.Count
-                : PolicyListSource?.Select(x => x.IsActive).Count();
+                : PolicyListSource?.Count(x => x.IsActive);
             IsBusy = true;
             try
             {
