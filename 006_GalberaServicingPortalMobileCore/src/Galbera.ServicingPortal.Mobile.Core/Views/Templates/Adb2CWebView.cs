@@ -31,6 +31,13 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views.Templates
                     "Url", authorizationUri.ToString()
                 }
             };
+            cancellationToken.Register(() =>
+            {
+                if (tcs.TrySetCanceled())
+                {
+                    _eventAggregator.GetEvent<CustomWebViewNavigationErrorEvent>().Unsubscribe(NavigationUrl);
+                }
+            });
             _navigationService.NavigateAsync("CustomWebView", parameters, useModalNavigation: true, animated: true);
             return tcs.Task;
         }
