@@ -112,6 +112,7 @@ namespace Galbera.ServicingPortal.Mobile.Tests
         [InlineData("150", "PaymentMethodsView]")]
         [InlineData("100", "The amount entered must be greater than the current amount due.")]
         [InlineData("0", "You must have a payment amount greater than $0")]
+        [InlineData("1.2.3", "You must have a payment amount greater than $0")]
         public void ACustomAmountBelowTheAmountDueIsRefused(string amount, string shown)
         {
             using var app = new AppSession();

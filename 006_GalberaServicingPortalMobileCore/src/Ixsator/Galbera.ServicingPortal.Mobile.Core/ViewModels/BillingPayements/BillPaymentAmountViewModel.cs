@@ -248,7 +248,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 MinimumAmount = "$" + CurrentAmount;
                 IsMessageNote = false;
             }
-            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && double.Parse(CurrentAmount) == double.Parse(MinimumAmount))
+            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(CurrentAmount) == double.Parse(MinimumAmount))
             {
                 // Billing System = BilllingCenter && Current Amount = Minimum Amount 
                 IsCurrentAmountVisible = false;
@@ -349,9 +349,9 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
         private bool ValidatePaymentAmount(string amount)
         {
             amount = amount.Replace("$", "");
-            double amountValue = double.Parse(amount);
+            double.TryParse(amount, out double amountValue);
 
-            string MinimumAmountValue = MinimumAmount.Replace("$", "");
+            string MinimumAmountValue = (MinimumAmount ?? string.Empty).Replace("$", "");
             if (amountValue <= 0)
             {
                 IsErrorVisible = true;
@@ -406,7 +406,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 ContactNumber = string.Empty;
                 ContactNumberToSpeak = string.Empty;
             }
-            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && amountValue > 0 && amountValue >= double.Parse(MinimumAmountValue))
+            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && amountValue > 0 && (string.IsNullOrEmpty(MinimumAmountValue) || amountValue >= double.Parse(MinimumAmountValue)))
             {
                 IsErrorVisible = false;
                 CustomPaymentAmountError = string.Empty;
