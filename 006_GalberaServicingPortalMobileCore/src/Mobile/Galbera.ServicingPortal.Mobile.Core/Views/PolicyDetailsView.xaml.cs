@@ -22,12 +22,12 @@ namespace Galbera.ServicingPortal.Mobile.Core.Views
             ViewModelLocator.Clean(this.BindingContext);
             SQLiteHelper.SQLiteHelper.DeleteTable(typeof(Galbera.ServicingPortal.Mobile.Core.Models.PolicyDetailModel.MakeModelYear));
             DependencyService.Get<IWorkSpace>().WorkSpace = WorkSpaces.PolicyDetails;
-            if (_isloaded){
+            if (!_isloaded){
                 
-                Title = Resources.Resx.AppResources.PolicyDetails;
+                Title = global::Galbera.ServicingPortal.Mobile.Core.Resources.Resx.AppResources.PolicyDetails;
                 var helpIcon = new ToolbarItem();
                 helpIcon.IconImageSource = "help_icon";
-                helpIcon.Text = Resources.Resx.AppResources.Help;
+                helpIcon.Text = global::Galbera.ServicingPortal.Mobile.Core.Resources.Resx.AppResources.Help;
                 helpIcon.Clicked += HelpIcon_Clicked;
                 ToolbarItems.Add(helpIcon);
             }
