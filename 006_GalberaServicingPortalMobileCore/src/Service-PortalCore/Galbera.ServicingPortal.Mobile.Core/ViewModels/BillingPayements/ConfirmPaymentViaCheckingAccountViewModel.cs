@@ -77,11 +77,12 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
         private string _bankNumber;
 
         public ConfirmPaymentViaCheckingAccountViewModel(INavigationService navigationService,
-                                      IDialogService dialogService, ILogger logger, IPaymentManager paymentManager, ISessionStore sessionStore) : base(navigationService, dialogService, logger)
+                                      IDialogService dialogService, ILogger logger, IPaymentManager paymentManager, ISessionStore sessionStore, IPhoneDialer phoneDialer) : base(navigationService, dialogService, logger)
         {
             Title = "ConfirmPayment Via Checking Account View";
             _paymentManager = paymentManager;
             _sessionStore = sessionStore;
+            _phoneDialer = phoneDialer;
 
             ConfirmPaymentCommand = new CustomCommand(async () => await ConfirmPayment());
             _timeoutAction = async () => await NavigatetoHome();
@@ -142,6 +143,9 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
         {
             base.OnAppearing();
 
+            _paymentManager.PaymentProcessCompletedWithSuccess -= PaymentManager_PaymentProcessCompletedWithSuccess;
+            _paymentManager.PaymentProcessCompletedWithError -= PaymentManager_PaymentProcessCompletedWithError;
+            _paymentManager.PaymentProcessTimeout -= PaymentManager_PaymentProcessTimeout;
             _paymentManager.PaymentProcessCompletedWithSuccess += PaymentManager_PaymentProcessCompletedWithSuccess;
             _paymentManager.PaymentProcessCompletedWithError += PaymentManager_PaymentProcessCompletedWithError;
             _paymentManager.PaymentProcessTimeout += PaymentManager_PaymentProcessTimeout;
