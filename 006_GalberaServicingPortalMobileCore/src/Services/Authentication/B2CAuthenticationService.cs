@@ -349,10 +349,10 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.Authentication
             try
             {
                 var response = await httpClient.SendAsync(request);                
-                var policyList = response.Content.ReadAsAsync<IEnumerable<Models.PolicyLinkData>>().Result;
 
                 if (response.IsSuccessStatusCode)
                 {
+                    var policyList = await response.Content.ReadAsAsync<IEnumerable<Models.PolicyLinkData>>();
                     if (policyList.Count() > 0)
                     {                        
                         isLinked = true;
