@@ -167,7 +167,14 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.GenesisChat
                 if (DateTimeOffset.Now.Subtract(_chatSession.LastActivityTimeStamp).TotalSeconds > _sessionTimeout)
                 {
                     //End session
-                    await EndSessionAsync();
+                    try
+                    {
+                        await EndSessionAsync();
+                    }
+                    catch (Exception)
+                    {
+                        // Already logged in EndSessionAsync; retried on the next tick
+                    }
                     return;
                 }
             }
