@@ -43,6 +43,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
         private readonly IHttpClientProvider _httpClientProvider;
         private readonly IB2CAuthenticationService _b2CAuthenticationService;
         private static bool _refreshInProgress;
+        private static readonly SemaphoreSlim _refreshLock = new SemaphoreSlim(1, 1);
         private readonly ISessionStore _sessionStore;
         private readonly Dictionary<string, string> _headers =
             new Dictionary<string, string>();
@@ -427,7 +428,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
         {
             try
             {
-                if (!response.IsSuccessStatusCode)
+                if (!response.IsSuccessStatusCode && response.StatusCode != HttpStatusCode.NotModified)
                 {
                     var badResponse = await response.Content.ReadAsStringAsync();
                     var dictionaryAnalytics = new Dictionary<string, string>();
@@ -479,7 +480,8 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
                 .HandleResult<HttpResponseMessage>(r => r.StatusCode == HttpStatusCode.Unauthorized)
                 .RetryAsync(1, async (exception, retryCount) =>
                 {
-                    if (!_refreshInProgress)
+                    await _refreshLock.WaitAsync().ConfigureAwait(true);
+                    try
                     {
                         _refreshInProgress = true;
                         var refreshResult = await _b2CAuthenticationService.RefreshTokenSilentlyAsync().ConfigureAwait(true);
@@ -493,6 +495,11 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
                         {
                             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
                         }
+                    }
+                    finally
+                    {
+                        _refreshInProgress = false;
+                        _refreshLock.Release();
                     }
 
                 })
