@@ -48,6 +48,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
         private readonly int _driverItemHeight = 74;
         private readonly int _vehicleItemHeight = 74;
         private readonly Action _contactAction;
+        private bool _reloadOnAppearing;
         #endregion
 
         public PolicyDetailsViewModel(
@@ -94,14 +95,15 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
         {
             base.OnDisappearing();
 
+            _cancellationTokenSource?.Cancel();
             _cancellationTokenSource = null;
         }
 
-        private void RefreshPolicyDataForViewStoreRequest(string uniqueRequestId)
+        private async void RefreshPolicyDataForViewStoreRequest(string uniqueRequestId)
         {
             try
             {
-                LoadData();
+                await LoadData();
 
                 var driverSummary = PolicyDetails.DriverDetails.FirstOrDefault(obj => obj.NextLevelMappingId.ToString() == uniqueRequestId);
 
@@ -176,12 +178,19 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
             if (IsOffline)
                 return;
 
+            if (_cancellationTokenSource == null)
+            {
+                _reloadOnAppearing = true;
+                return;
+            }
+
+            var cancellationToken = _cancellationTokenSource.Token;
             IsBusy = true;
 
             try
             {
-                PolicyDetails = await _policyService.GetPolicyDetailsAsync(PolicyNumber, true, _cancellationTokenSource.Token);
-                PolicyCoverages = await _policyService.GetPolicyCoveragesAsync(PolicyNumber, true, _cancellationTokenSource.Token);
+                PolicyDetails = await _policyService.GetPolicyDetailsAsync(PolicyNumber, true, cancellationToken);
+                PolicyCoverages = await _policyService.GetPolicyCoveragesAsync(PolicyNumber, true, cancellationToken);
 
                 if (_sessionStore.UserProfile != null)
                 {
@@ -206,6 +215,10 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
                 PolicyCoverageItemList();
                 VehicleCoverageListSource = new ObservableRangeCollection<VehicleCoverageItemModel>();
                 VehicleCoverageItemList();
+            }
+            catch (OperationCanceledException)
+            {
+                _reloadOnAppearing = true;
             }
             catch (Exception ex)
             {
@@ -530,6 +543,9 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
         private async Task MakePolicyChange(PolicyChangeType policyChangeType)
         {
+            if (PolicyDetails == null)
+                return;
+
             _pollingManager.MarkRequestForPolling(PollingRequest.PolicyDetail, PolicyDetails.PolicySummaryId.ToString(), "");
             var path = "";
 
@@ -577,6 +593,12 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
             if (_cancellationTokenSource == null)
             {
                 _cancellationTokenSource = new CancellationTokenSource();
+            }
+
+            if (_reloadOnAppearing)
+            {
+                _reloadOnAppearing = false;
+                LoadData();
             }
 
             _pollingManager.Start();
