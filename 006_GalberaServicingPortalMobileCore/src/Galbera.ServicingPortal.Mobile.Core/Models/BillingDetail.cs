@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using Newtonsoft.Json;
 using Galbera.ServicingPortal.Mobile.Core.Helpers.Convertors;
@@ -23,7 +24,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
         {
             get
             {
-                if (double.Parse(DueAmount) <= 0)
+                if (double.Parse(DueAmount, CultureInfo.InvariantCulture) <= 0)
                 {
                     return "0";
                 }
@@ -84,7 +85,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
         {
             get
             {
-                if (Convert.ToDouble(CalculatedDueAmount) <= 0)
+                if (Convert.ToDouble(CalculatedDueAmount, CultureInfo.InvariantCulture) <= 0)
                 {
                     return true;
                 }

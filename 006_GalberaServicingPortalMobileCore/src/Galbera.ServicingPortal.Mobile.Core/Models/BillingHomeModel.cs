@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using Newtonsoft.Json;
 using Galbera.ServicingPortal.Mobile.Core.Enums;
@@ -103,7 +104,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
             {
                 statusCalculated = PolicyBillingStatus.PolicyIsCancalledButReInstatable;
             }
-            else if (Convert.ToDouble(BillingDetail.CalculatedDueAmount) > 0)
+            else if (Convert.ToDouble(BillingDetail.CalculatedDueAmount, CultureInfo.InvariantCulture) > 0)
             {
                 statusCalculated = PolicyBillingStatus.PolicyIsCancalledAndNotReInstatableWithPendingDueAmount;
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -216,7 +217,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment
 
             try
             {
-                double DueAmount = Convert.ToDouble(cab.UserProfile?.BillingDetail.CalculatedDueAmount);
+                double DueAmount = Convert.ToDouble(cab.UserProfile?.BillingDetail.CalculatedDueAmount, CultureInfo.InvariantCulture);
 
                 MakePaymentRequestModel paymentRequestModel = new MakePaymentRequestModel();
                 paymentRequestModel.PolicySummaryId = policySummaryId;

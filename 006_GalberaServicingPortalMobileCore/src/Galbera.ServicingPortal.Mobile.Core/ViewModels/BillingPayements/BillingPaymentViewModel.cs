@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -591,7 +592,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
 
         private void SetupUIWidgetForPaymentInProgressState(string processingAmount)
         {
-            var amount = Convert.ToDouble(processingAmount);
+            var amount = Convert.ToDouble(processingAmount, CultureInfo.InvariantCulture);
             PaymentDueMessagePart1 = $"Your payment of ";
             PaymentDueMessageAmount = "$" + amount.ToString("0.00");
             PaymentDueMessagePart2 = $" is processing.";

@@ -1,6 +1,7 @@
 namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
 {
     using System;
+    using System.Globalization;
     using System.Threading;
     using System.Threading.Tasks;
     using MvvmHelpers;
@@ -470,7 +471,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 else
                 {
                 this.ProcessingFee += $"Credit/Debit card payments are subject to a ";
-                this.ProcessingFee = this.ProcessingFee + $"${Math.Round(double.Parse(this._convenienceFeesDetails.ConvenienceFees), 2, MidpointRounding.AwayFromZero)}";
+                this.ProcessingFee = this.ProcessingFee + $"${Math.Round(double.Parse(this._convenienceFeesDetails.ConvenienceFees, CultureInfo.InvariantCulture), 2, MidpointRounding.AwayFromZero)}";
                 this.ProcessingFee += $" third-party processing fee. You can avoid this fee by signing up for automatic payments before your next installment payment.";
 
                 }
@@ -691,7 +692,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
             else
             {
                 this.ProcessingFee += $"Please note: Your payment amount above does not include the third-party processing fee of ";
-                this.ProcessingFee = this.ProcessingFee + $"${Math.Round(double.Parse(this._convenienceFeesDetails.ConvenienceFees), 2, MidpointRounding.AwayFromZero)}";
+                this.ProcessingFee = this.ProcessingFee + $"${Math.Round(double.Parse(this._convenienceFeesDetails.ConvenienceFees, CultureInfo.InvariantCulture), 2, MidpointRounding.AwayFromZero)}";
             }
 
             Task.Run(async () =>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials.Interfaces;
@@ -215,7 +216,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 IsCustomAmountVisible = false;
                 CurrentAmount = "$" + CurrentAmount;
             }
-            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(CurrentAmount) > double.Parse(MinimumAmount))
+            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(CurrentAmount, CultureInfo.InvariantCulture) > double.Parse(MinimumAmount, CultureInfo.InvariantCulture))
             {
                 // Billing System = PolicyCenter && Current Amount >  Minimum Amount
                 IsCurrentAmountVisible = true;
@@ -228,7 +229,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 MinimumAmoutText = "Minimum Amount";
                 MinimumAmoutTextAutomation = "Minimum Amount Is Clickable";
             }
-            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(MinimumAmount) && !string.IsNullOrEmpty(CurrentAmount) && double.Parse(MinimumAmount) >= double.Parse(CurrentAmount))
+            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(MinimumAmount) && !string.IsNullOrEmpty(CurrentAmount) && double.Parse(MinimumAmount, CultureInfo.InvariantCulture) >= double.Parse(CurrentAmount, CultureInfo.InvariantCulture))
             {
                 // Billing System = PolicyCenter && Minimum Amoutn >= Current Amount
                 IsCurrentAmountVisible = true;
@@ -248,7 +249,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 MinimumAmount = "$" + CurrentAmount;
                 IsMessageNote = false;
             }
-            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(CurrentAmount) == double.Parse(MinimumAmount))
+            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(CurrentAmount, CultureInfo.InvariantCulture) == double.Parse(MinimumAmount, CultureInfo.InvariantCulture))
             {
                 // Billing System = BilllingCenter && Current Amount = Minimum Amount 
                 IsCurrentAmountVisible = false;
@@ -359,9 +360,9 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 ContactNumber = string.Empty;
                 ContactNumberToSpeak = string.Empty;
             }
-            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(MinimumAmount) && !string.IsNullOrEmpty(CurrentAmount) && double.Parse(MinimumAmountValue) >= double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount))
+            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(MinimumAmount) && !string.IsNullOrEmpty(CurrentAmount) && double.Parse(MinimumAmountValue, CultureInfo.InvariantCulture) >= double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount, CultureInfo.InvariantCulture))
             {
-                if (amountValue > 0 && amountValue >= double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount))
+                if (amountValue > 0 && amountValue >= double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount, CultureInfo.InvariantCulture))
                 {
                     IsErrorVisible = false;
                     CustomPaymentAmountError = string.Empty;
@@ -379,9 +380,9 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                     MinimumAmoutTextAutomation = "Minimum Amount Is Clickable";
                 }
             }
-            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount) > double.Parse(MinimumAmountValue))
+            else if (_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && !string.IsNullOrEmpty(CurrentAmount) && !string.IsNullOrEmpty(MinimumAmount) && double.Parse(_sessionStore.UserProfile.BillingDetail.CalculatedDueAmount, CultureInfo.InvariantCulture) > double.Parse(MinimumAmountValue, CultureInfo.InvariantCulture))
             {
-                if (amountValue > 0 && amountValue >= double.Parse(MinimumAmountValue))
+                if (amountValue > 0 && amountValue >= double.Parse(MinimumAmountValue, CultureInfo.InvariantCulture))
                 {
                     IsErrorVisible = false;
                     CustomPaymentAmountError = string.Empty;
@@ -406,7 +407,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 ContactNumber = string.Empty;
                 ContactNumberToSpeak = string.Empty;
             }
-            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && amountValue > 0 && (string.IsNullOrEmpty(MinimumAmountValue) || amountValue >= double.Parse(MinimumAmountValue)))
+            else if (!_sessionStore.UserProfile.PolicySourceSystem.Equals("PolicyCenter") && amountValue > 0 && (string.IsNullOrEmpty(MinimumAmountValue) || amountValue >= double.Parse(MinimumAmountValue, CultureInfo.InvariantCulture)))
             {
                 IsErrorVisible = false;
                 CustomPaymentAmountError = string.Empty;

@@ -18,6 +18,7 @@ using Galbera.ServicingPortal.Mobile.Core.Services.BillingPayment;
 using Galbera.ServicingPortal.Mobile.Core.Services.Policy;
 
 
+using System.Globalization;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -506,7 +507,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels
 
         private void SetupUIWidgetForPaymentInProgressState()
         {
-            double duePaymentAmount = Convert.ToDouble(_policyBillingDetails.BillingDetail.PaymentProcessingAmount);
+            double duePaymentAmount = Convert.ToDouble(_policyBillingDetails.BillingDetail.PaymentProcessingAmount, CultureInfo.InvariantCulture);
             PaymentDueMessagePart1 = "Your payment of ";
             PaymentDueMessageAmount = "$" + duePaymentAmount.ToString("0.00");
             PaymentDueMessagePart2 = " is processing.";
