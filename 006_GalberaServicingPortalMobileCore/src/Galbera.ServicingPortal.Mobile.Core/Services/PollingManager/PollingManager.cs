@@ -83,6 +83,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Services.PollingManager
             }
             catch (Exception ex)
             {
+                _apiCallInProgress = false;
                 _logger.LogException(ex);
             }
         }
