@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Galbera.ServicingPortal.Mobile.Core.Models
 {
-    public class ChatAvailableResponse
+    public class ChatAvailableResponseModel : BaseApiResponseModel
     {
         #region Public Properties
         public bool IsAgentAvailable { get; set; }
