@@ -42,7 +42,6 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
         private readonly Prism.Events.IEventAggregator _eventAggregator;
         private readonly IHttpClientProvider _httpClientProvider;
         private readonly IB2CAuthenticationService _b2CAuthenticationService;
-        private static bool _refreshInProgress;
         private static readonly SemaphoreSlim _refreshLock = new SemaphoreSlim(1, 1);
         private readonly ISessionStore _sessionStore;
         private readonly Dictionary<string, string> _headers =
@@ -483,9 +482,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
                     await _refreshLock.WaitAsync().ConfigureAwait(true);
                     try
                     {
-                        _refreshInProgress = true;
                         var refreshResult = await _b2CAuthenticationService.RefreshTokenSilentlyAsync().ConfigureAwait(true);
-                        _refreshInProgress = false;
                         if (!refreshResult)
                         {
                             throw new ServiceAuthenticationException("Your recent session timed out due to inactivity. Please login again.");
@@ -498,7 +495,6 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
                     }
                     finally
                     {
-                        _refreshInProgress = false;
                         _refreshLock.Release();
                     }
 
