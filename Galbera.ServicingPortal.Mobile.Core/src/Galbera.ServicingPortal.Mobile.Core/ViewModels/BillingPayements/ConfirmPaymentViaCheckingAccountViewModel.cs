@@ -143,13 +143,18 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
         {
             base.OnAppearing();
 
-            _paymentManager.PaymentProcessCompletedWithSuccess -= PaymentManager_PaymentProcessCompletedWithSuccess;
-            _paymentManager.PaymentProcessCompletedWithError -= PaymentManager_PaymentProcessCompletedWithError;
-            _paymentManager.PaymentProcessTimeout -= PaymentManager_PaymentProcessTimeout;
             _paymentManager.PaymentProcessCompletedWithSuccess += PaymentManager_PaymentProcessCompletedWithSuccess;
             _paymentManager.PaymentProcessCompletedWithError += PaymentManager_PaymentProcessCompletedWithError;
             _paymentManager.PaymentProcessTimeout += PaymentManager_PaymentProcessTimeout;
 
+        }
+        public override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            _paymentManager.PaymentProcessCompletedWithSuccess -= PaymentManager_PaymentProcessCompletedWithSuccess;
+            _paymentManager.PaymentProcessCompletedWithError -= PaymentManager_PaymentProcessCompletedWithError;
+            _paymentManager.PaymentProcessTimeout -= PaymentManager_PaymentProcessTimeout;
         }
         private void PaymentManager_PaymentProcessCompletedWithSuccess(string confirmationNumber)
         {
