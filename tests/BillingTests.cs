@@ -126,12 +126,13 @@ namespace Galbera.ServicingPortal.Mobile.Tests
             using var app = new AppSession();
             app.SignIn(Alice, AlicePassword);
             var screen = app.Run("tap Make a payment", "tap CurrentAmount", "tap Credit", "tap Add New Card",
-                "type CardNumber 5555555555554444", "type ExpirationDate 09/2031", "type ZipCode 30301", "tap SaveCardCheckbox");
+                "type CardNumber 5555555555554444", "type ExpirationDate 09/2031", "type ZipCode 03301", "tap SaveCardCheckbox");
             Assert.Contains("[CardNumber] Entry 'Card Number': ************4444", screen);
             screen = app.Run("tap Save Card");
             Assert.Contains("[CardNumber] Label: ************4444", screen);
             var card = Methods(app, "GPC-100234").Single(m => (string)m["number"] == "4444");
             Assert.Equal("MasterCard", (string)card["cardType"]);
+            Assert.Equal("03301", (string)card["zipCode"]);
             Assert.Null(card["oneTime"]);
             Assert.True(app.Servers.Store.CardTokens.ContainsKey((string)card["token"]));
             app.Run("tap AddNewCard");

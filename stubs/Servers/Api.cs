@@ -310,7 +310,7 @@ public static class Api
                 var m = new JsonObject
                 {
                     ["paymentMappingId"] = Guid.NewGuid().ToString(), ["paymentType"] = "Cards", ["cardType"] = S(b, "paymentCardType"),
-                    ["number"] = S(b, "cardNumber"), ["name"] = S(b, "cardHolderName"), ["token"] = token
+                    ["number"] = S(b, "cardNumber"), ["name"] = S(b, "cardHolderName"), ["zipCode"] = S(b, "zipCode"), ["token"] = token
                 };
                 if (S(b, "isSavedForFutureReference") != "true") m["oneTime"] = true;
                 p["paymentMethods"]!.AsArray().Add(m);

@@ -14,7 +14,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Models
 
         public string CustomerName { get; set; }
 
-        public int HolderZip { get; set; }
+        public string HolderZip { get; set; }
     }
 
     public class TokenizeCreditCardResponse

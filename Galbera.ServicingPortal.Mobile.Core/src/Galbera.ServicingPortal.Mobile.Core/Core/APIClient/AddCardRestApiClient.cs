@@ -71,7 +71,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.Core.APIClient
                             CardExpirationMonth = tokenizeCreditCardRequest.ExpirationMonth,
                             CardExpirationYear = tokenizeCreditCardRequest.ExpirationYear,
                             CustomerName = tokenizeCreditCardRequest.CustomerName,
-                            HolderZip = tokenizeCreditCardRequest.HolderZip.ToString(),
+                            HolderZip = tokenizeCreditCardRequest.HolderZip,
                             SessionId = response?.ResponseData?.SessionId,
                             TokenId = response?.ResponseData?.TokenId,
                             LastFourDigits = cardNumber.Substring(Math.Max(0, cardNumber.Length - 4)),

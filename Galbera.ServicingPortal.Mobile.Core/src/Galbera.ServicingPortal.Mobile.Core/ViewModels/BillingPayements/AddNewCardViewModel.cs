@@ -400,7 +400,7 @@ namespace Galbera.ServicingPortal.Mobile.Core.ViewModels.BillingPayements
                 request.ExpirationYear = CardExpirationYear;
                 request.CardNumber = CardUnmaskedNumber;
                 request.CustomerName = CardHolderName;
-                request.HolderZip = int.Parse(ZipCode);
+                request.HolderZip = ZipCode;
                 var sourceSystem = _sessionStore.UserProfile.PolicySourceSystem;
                 var cardVerificationUrl = GetVerifiedCardUrlBySourceSystem(sourceSystem);
                 var data = await _addCardRestApiClient.SaveTokenizeCreditCard(sourceSystem, cardVerificationUrl, request, _cancellationTokenSource.Token);
